@@ -323,6 +323,58 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Master only. seatTag is the seat object's tag; mOccupaidSeats holds the player tags it maps
+	/// to. A free seat is taken at once, so a second request for it is refused.
+	/// </summary>
+	private bool isSeatAvailable(string seatTag){
+		string playerTag = mSeatToTagMap [seatTag];
+		if (mOccupaidSeats.Contains (playerTag)) {
+			return false;
+		}
+		mOccupaidSeats.Add (playerTag);
+		return true;
+	}
+
+	/// <summary>
+	/// Shows the player's name, chips and picture at the seat. Another player at p3 uses the
+	/// "_other" avatar and amount. A picture URL is downloaded; a guest's avatar name loads from
+	/// Resources. On the master, two seated players start the first round's countdown.
+	/// </summary>
+	private void playerSeated(PhotonPlayer player){
+		string seatTag = (string)player.customProperties [Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
+		LogDebug.Log ("playerSeated: " + player.name + " " + seatTag);
+		GameObject seat = GameObject.FindGameObjectWithTag (seatTag);
+		string suffix = (seatTag.Equals ("p3") && player.ID != PhotonNetwork.player.ID) ? "_other" : string.Empty;
+
+		seat.transform.FindChild ("Status").GetComponent<UILabel> ().text = (string)player.customProperties [Constants.PHOTON_CUST_PROP_KEY_PLAYER_NAME];
+		seat.transform.FindChild ("Amount" + suffix).GetComponent<UILabel> ().text = "$" + (long)player.customProperties [Constants.PHOTON_CUST_PROP_KEY_PLAYER_MONEY];
+
+		GameObject avatar = seat.transform.FindChild ("Seat").transform.FindChild ("Avatar" + suffix).gameObject;
+		avatar.SetActive (true);
+		string pic = (string)player.customProperties [Constants.PHOTON_CUST_PROP_KEY_PLAYER_PIC];
+		if (pic.StartsWith ("http")) {
+			avatar.GetComponent<ImageDownloader> ().download (pic);
+		} else {
+			avatar.GetComponent<UITexture> ().mainTexture = Resources.Load ("avatars/" + pic, typeof(Texture2D)) as Texture2D;
+		}
+
+		hideAllSitHereAnim (seatTag);
+		hideInviteFriendIcon (seatTag);
+
+		if (PhotonNetwork.isMasterClient) {
+			if (!mOccupaidSeats.Contains (seatTag)) {
+				mOccupaidSeats.Add (seatTag);
+			}
+
+			// The countdown sets the master's game-started flag at once, so it runs only once.
+			bool isGameStarted = (bool)PhotonNetwork.player.customProperties [Constants.PHOTON_CUST_PROP_KEY_IS_GAME_STARTED];
+			if (getSeatedPlayers ().Count >= 2 && !isGameStarted) {
+				StartCoroutine (showGameStartTimer (string.Empty));
+			}
+		}
+	}
+
 
 	///-----------------------------------------------------------
 	///RPC callBacks 
@@ -572,5 +624,160 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 
 	[PunRPC]
 	private void onResponseToCardRequest(string cardStr){
+	}
+
+	[PunRPC]
+	private void onNotofication(string msg){
+		mBoardNotification.setText (msg);
+	}
+
+	[PunRPC]
+	private void onHideNotification(){
+		mBoardNotification.setText (string.Empty);
+	}
+
+	/// <summary>
+	/// Every client resets the finished round: cards back to the deck, chips, gifts, win
+	/// animations and statuses cleared, stakes back to the boot, and its own packed, seen and card
+	/// properties cleared. The chips and gifts destroy themselves when their tweens end. The
+	/// master shuffles, puts the seated players on board and counts down the next round.
+	/// </summary>
+	[PunRPC]
+	private void onPrepareForNewGame(){
+		LogDebug.Log ("RPC: onPrepareForNewGame");
+		foreach (PhotonPlayer player in PhotonNetwork.playerList) {
+			movebackCards (player);
+		}
+		mThisPlayer.reset ();
+		mSpawnedChips.Clear ();
+		mSpawnedGifts.Clear ();
+		mMyWinAnimator.SetActive (false);
+
+		string[] seats = {"p1", "p2", "p3", "p4", "p5"};
+		foreach (string seat in seats) {
+			PlayerPosition pPos = GameObject.FindGameObjectWithTag (seat).GetComponent<PlayerPosition> ();
+			pPos.clearCards ();
+			pPos.mWinAnimator.SetActive (false);
+			pPos.mGiftPos.SetActive (false);
+			updateSeatAlpha (null, seat, false);
+		}
+
+		foreach (PhotonPlayer player in getSeatedPlayers ()) {
+			string seatTag = (string)player.customProperties [Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
+			updatePlayerStatus (seatTag, "$" + (long)player.customProperties [Constants.PHOTON_CUST_PROP_KEY_PLAYER_MONEY]);
+		}
+
+		GameObject blindBtnLabel = mControls.transform.FindChild ("Blind").gameObject.transform.FindChild ("Label").gameObject;
+		blindBtnLabel.GetComponent<UILabel> ().text = "BLIND";
+
+		updateCustomProperties (Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_PACKED, false, PhotonNetwork.player);
+		updateCustomProperties (Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_SEEN_CARDS, false, PhotonNetwork.player);
+		updateCustomProperties (Constants.PHOTON_CUST_PROP_KEY_PLAYER_CARDS, string.Empty, PhotonNetwork.player);
+		updateCustomProperties (Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_WIN_TYPE, string.Empty, PhotonNetwork.player);
+
+		mBootAmout = mBootAmoutUI;
+		mBlindStake = (int)mBootAmoutUI;
+		mSeenStake = mBlindStake * 2;
+		mMaxBlinds = 4;
+		mIsGameStarted = false;
+		mIsMyTurn = false;
+		mIsSideShowRequested = false;
+
+		if (PhotonNetwork.isMasterClient) {
+			DeckManager.Instance.shuffleCards ();
+			makeSeatedPlayersOnBoard ();
+			StartCoroutine (showNewGameStartTimer ());
+		}
+	}
+
+	[PunRPC]
+	private void onAnnounceWinner(PhotonPlayer winner, string winnerSeat, long winAmount){
+		announceWinner (winner, winnerSeat, winAmount);
+	}
+
+	[PunRPC]
+	private void onUpdatePlayerPlayStatus(PhotonPlayer player, string seatTag, string status){
+		updatePlayerStatus (seatTag, status);
+	}
+
+	[PunRPC]
+	private void onDeActivateGift(string seatTag){
+		GameObject seat = GameObject.FindGameObjectWithTag (seatTag);
+		seat.GetComponent<PlayerPosition> ().mGiftPos.SetActive (false);
+	}
+
+	[PunRPC]
+	private void onShowByPlayer(PhotonPlayer player, int betAmount, bool isPotLimitExceeded){
+		show (player, betAmount, isPotLimitExceeded);
+	}
+
+	[PunRPC]
+	private void onRequestSideShow(PhotonPlayer requestee, PhotonPlayer requester){
+		if (requestee.ID == PhotonNetwork.player.ID) {
+			mSideShowReqPlayer = requester;
+			showSideShowDlg (requester.name + " asks you for a side show");
+		} else {
+			mBoardNotification.setText (requester.name + " asked " + requestee.name + " for a side show");
+		}
+	}
+
+	[PunRPC]
+	private void onAcceptSideShow(PhotonPlayer accepter){
+		turnUpCards (accepter);
+	}
+
+	/// <summary>
+	/// Only the requester acts, and only while its request is open (a time-out already passed the
+	/// turn). A requester who lost turns the winner's cards down again and packs; then its turn
+	/// passes.
+	/// </summary>
+	[PunRPC]
+	private void onResponseToSideShow(PhotonPlayer responder, PhotonPlayer requester, bool isAccepted, bool isRequesterWon){
+		if (requester.ID == PhotonNetwork.player.ID && mIsSideShowRequested) {
+			mIsSideShowRequested = false;
+			if (!isAccepted) {
+				showSideShowRejectedDlg (responder.name + " has denied your side show request!");
+			} else if (isRequesterWon) {
+				mBoardNotification.setText ("You Win in Side Show");
+			} else {
+				mBoardNotification.setText ("You Lost in Side Show");
+				turndownCards (responder, true);
+				forcePack ();
+			}
+			onMyTurnOver ();
+		}
+	}
+
+	[PunRPC]
+	private void onRequestPlayerDetail(PhotonPlayer requester){
+		photonView.RPC ("onResponsePlayerDetail", requester, mThisPlayer.mName, mThisPlayer.mProfilePicUrl, mThisPlayer.getPlayerMoney (), mThisPlayer.mHandsPlayed,
+			mThisPlayer.mHandsWon, mThisPlayer.mLargestPotWon, mThisPlayer.mHighestChipLevel, mThisPlayer.mLevel, mIsGuest);
+	}
+
+	[PunRPC]
+	private void onResponsePlayerDetail(string name, string pic, long money, int handsPlayed, int handsWon, long largestPotWon, long highChipLevel, int level, bool isGuest){
+		showPlayerProfile (name, pic, money, handsPlayed, handsWon, largestPotWon, highChipLevel, level, isGuest);
+	}
+
+	[PunRPC]
+	private void onGroupChat(string msg){
+		onAddChat (msg, false);
+	}
+
+	[PunRPC]
+	private void onPresentGift(string fromSeatTag, string toSeatTag, string giftName){
+		presentGift (fromSeatTag, toSeatTag, giftName);
+	}
+
+	[PunRPC]
+	private void onUpdateDealerInfo(string dealerName, int dealCount){
+		mDealerDealCount = dealCount;
+		loadDealer (dealerName);
+	}
+
+	[PunRPC]
+	private void onPlayerPause(PhotonPlayer player, bool wasMaster){
+		LogDebug.Log ("onPlayerPause: " + player.name + " wasMaster: " + wasMaster);
+		mBoardNotification.setText (player.name + " has paused the game");
 	}
 }

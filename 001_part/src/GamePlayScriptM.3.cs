@@ -54,6 +54,39 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
         return nextPlayer;
     }
 
+    /// <summary>
+    /// The unpacked on-board player before the given one, in the order getNextPlayerEx goes. A
+    /// player who just left is no longer in the list, so it is put back in to find its place.
+    /// Null when no one else is unpacked.
+    /// </summary>
+    PhotonPlayer getPreviousPlayer(PhotonPlayer player)
+    {
+        List<PhotonPlayer> onBoardPlayers = getOnBoardPlayers();
+        if (!onBoardPlayers.Contains(player))
+        {
+            onBoardPlayers.Add(player);
+        }
+
+        onBoardPlayers.Sort(new PlayerPositionSort());
+
+        int count = onBoardPlayers.Count;
+        int index = onBoardPlayers.IndexOf(player);
+        for (int i = 1; i < count; i++)
+        {
+            PhotonPlayer previousPlayer = onBoardPlayers[(index - i + count) % count];
+            if (!(bool)previousPlayer.customProperties[Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_PACKED])
+            {
+                return previousPlayer;
+            }
+        }
+        return null;
+    }
+
+    PhotonPlayer getPreviousPlayerEx()
+    {
+        return getPreviousPlayer(PhotonNetwork.player);
+    }
+
     PhotonPlayer getPhotonPlayer(Gamer gamer)
     {
         PhotonPlayer photonPlayer = null;
@@ -130,6 +163,14 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
         makeSeatedPlayersOnBoard();
        
         startGame();
+    }
+
+    void makeSeatedPlayersOnBoard()
+    {
+        foreach (PhotonPlayer player in getSeatedPlayers())
+        {
+            updateCustomProperties(Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_ON_BOARD, true, player);
+        }
     }
 
 

@@ -229,6 +229,61 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		return count;
 	}
 
+	/// <summary>
+	/// The players getActivePlayersCount counts: on board, not packed and seated.
+	/// </summary>
+	private List<PhotonPlayer> getActivePlayers()
+	{
+		List<PhotonPlayer> activePlayers = new List<PhotonPlayer>();
+		string keyPacked = Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_PACKED;
+		List<PhotonPlayer> seatedPlayers = getSeatedPlayers();
+		foreach (PhotonPlayer player in getOnBoardPlayers())
+		{
+			if(seatedPlayers.Contains(player) && player.customProperties.ContainsKey(keyPacked) && (bool)player.customProperties[keyPacked] == false)
+			{
+				activePlayers.Add(player);
+			}
+		}
+		return activePlayers;
+	}
+
+	private List<PhotonPlayer> getOnBoardPlayers()
+	{
+		return getPlayersWith(Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_ON_BOARD);
+	}
+
+	private List<PhotonPlayer> getSeatedPlayers()
+	{
+		return getPlayersWith(Constants.PHOTON_CUST_PROP_KEY_PLAYER_IS_SEATED);
+	}
+
+	/// <summary>
+	/// Players whose bool property key is true. A player whose properties have not arrived yet
+	/// lacks the key and is left out.
+	/// </summary>
+	private List<PhotonPlayer> getPlayersWith(string key)
+	{
+		List<PhotonPlayer> players = new List<PhotonPlayer>();
+		foreach (PhotonPlayer player in PhotonNetwork.playerList)
+		{
+			if(player.customProperties.ContainsKey(key) && (bool)player.customProperties[key] == true)
+			{
+				players.Add(player);
+			}
+		}
+		return players;
+	}
+
+	/// <summary>
+	/// Sets one custom property of the given player, this client's or another's.
+	/// </summary>
+	private void updateCustomProperties(string key, object value, PhotonPlayer player)
+	{
+		ExitGames.Client.Photon.Hashtable properties = new ExitGames.Client.Photon.Hashtable();
+		properties.Add(key, value);
+		player.SetCustomProperties(properties);
+	}
+
 	private bool canEnableSideShow()
 	{
 		bool canEnable = false;

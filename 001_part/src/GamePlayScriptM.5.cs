@@ -503,6 +503,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
     public void onBuyChips(GameObject selectedItem)
     {
+        GetComponent<IAPHelper>().purchaseItem(selectedItem.name, true);
     }
 
     public void onAdPurchased(String msg)
@@ -648,6 +649,24 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Loads the dealer's picture onto the table and saves the choice. An empty name takes the
+    /// saved dealer, else the first one.
+    /// </summary>
+    private void loadDealer(String dealerName)
+    {
+        if (string.IsNullOrEmpty(dealerName))
+        {
+            dealerName = PlayerPrefs.GetString(Constants.PREF_KEY_DEALER, Constants.DEALERS[0]);
+        }
+
+        mDealerName = dealerName;
+        PlayerPrefs.SetString(Constants.PREF_KEY_DEALER, dealerName);
+        PlayerPrefs.Save();
+
+        mDealer.GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite>("dealers/" + dealerName);
+    }
+
     public void onChat()
     {
         LogDebug.Log("onChat");
@@ -681,6 +700,15 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
                 chat
             });
         }
+    }
+
+    /// <summary>
+    /// NGUI's "RRGGBB" colour code, used in chat as "[RRGGBB]text[-]".
+    /// </summary>
+    private String ColorToHex(Color color)
+    {
+        Color32 c = color;
+        return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
     }
 
     private void onAddChat(String msg, bool isClearInput)

@@ -771,4 +771,58 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 			}
         }
     }
+
+    /// <summary>
+    /// Connects to Photon; OnJoinedLobby then picks the room. isSilent skips the progress dialog,
+    /// which OnJoinedRoom hides again.
+    /// </summary>
+    private void initPhoton(bool isSilent)
+    {
+        if (!isSilent)
+        {
+            mIsShowingDlg = true;
+            mProgressDlg.show("Connecting ...");
+        }
+
+        if (!PhotonNetwork.connected)
+        {
+            PhotonNetwork.ConnectUsingSettings("1.0");
+        }
+    }
+
+    private void connectToRandomRoom()
+    {
+        LogDebug.Log("connectToRandomRoom");
+        PhotonNetwork.JoinRandomRoom();
+    }
+
+    /// <summary>
+    /// No open room was found, so a new visible one is created for the five seats. The server
+    /// names it.
+    /// </summary>
+    private void connectToOrCreateRoom()
+    {
+        LogDebug.Log("connectToOrCreateRoom");
+        PhotonNetwork.CreateRoom(null, new RoomOptions() { maxPlayers = 5, isVisible = true }, TypedLobby.Default);
+    }
+
+    /// <summary>
+    /// The invitation flag is cleared once used, so the next table opens the usual way.
+    /// </summary>
+    private void connectToInvitedRoom(string room)
+    {
+        LogDebug.Log("connectToInvitedRoom: " + room);
+        PlayerPrefs.SetInt(Constants.PREF_KEY_IS_ON_INVITATION, 0);
+        PlayerPrefs.Save();
+        PhotonNetwork.JoinRoom(room);
+    }
+
+    /// <summary>
+    /// An invisible room: random joins never find it, invited friends join it by name.
+    /// </summary>
+    private void createPrivateRoom(string roomID)
+    {
+        LogDebug.Log("createPrivateRoom: " + roomID);
+        PhotonNetwork.CreateRoom(roomID, new RoomOptions() { maxPlayers = 5, isVisible = false }, TypedLobby.Default);
+    }
 }

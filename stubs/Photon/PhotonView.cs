@@ -1,0 +1,74 @@
+// Stand-in for Photon PUN's PhotonView: a network identity on a GameObject. Scene views (ownerId 0, viewID set
+// by the scene builder, the same on every client) belong to the master client; views from
+// PhotonNetwork.Instantiate belong to the local player. RPCs reach the methods of that name on the object's
+// MonoBehaviours; the observed components get OnPhotonSerializeView.
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public class PhotonView : MonoBehaviour
+{
+	public int viewID;
+	public int ownerId;
+	public List<Component> ObservedComponents = new List<Component>();
+
+	public bool isMine { get { return ownerId == 0 ? PhotonNetwork.isMasterClient : ownerId == PhotonNetwork.player.ID; } }
+	public PhotonPlayer owner { get { return ownerId == 0 ? PhotonNetwork.masterClient : PhotonNetwork.find(ownerId); } }
+
+	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
+	{
+		PhotonNetwork.rpc(this, methodName, target, null, parameters);
+	}
+
+	public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)
+	{
+		PhotonNetwork.rpc(this, methodName, PhotonTargets.Others, targetPlayer, parameters);
+	}
+
+	internal void execute(string method, object[] args, PhotonPlayer sender)
+	{
+		bool found = false;
+		foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) {
+			MethodInfo mi = find(mb, method, args.Length);
+			if (mi == null)
+				continue;
+			found = true;
+			invoke(mi, mb, mi.GetParameters().Length > args.Length ? args.Append(new PhotonMessageInfo(sender, this)).ToArray() : args);
+		}
+		if (!found)
+			Debug.LogError("PhotonView with ID " + viewID + " has no method \"" + method + "\" that takes " + args.Length + " argument(s)");
+	}
+
+	internal void serialize(PhotonStream stream, PhotonPlayer sender)
+	{
+		foreach (Component c in ObservedComponents) {
+			MethodInfo mi = c == null ? null : find(c, "OnPhotonSerializeView", 2);
+			if (mi != null)
+				invoke(mi, c, new object[] { stream, new PhotonMessageInfo(sender, this) });
+		}
+	}
+
+	// Any visibility, declared on the class or a base class; an extra PhotonMessageInfo parameter is allowed.
+	static MethodInfo find(object target, string name, int argc)
+	{
+		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+			foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+				ParameterInfo[] ps = mi.GetParameters();
+				if (mi.Name == name && (ps.Length == argc || ps.Length == argc + 1 && ps[argc].ParameterType == typeof(PhotonMessageInfo)))
+					return mi;
+			}
+		return null;
+	}
+
+	static void invoke(MethodInfo mi, object target, object[] args)
+	{
+		try {
+			mi.Invoke(target, args);
+		} catch (TargetInvocationException e) {
+			Debug.LogError(e.InnerException.ToString());
+		} catch (System.ArgumentException e) {
+			Debug.LogError("RPC " + mi.Name + ": " + e.Message);
+		}
+	}
+}
