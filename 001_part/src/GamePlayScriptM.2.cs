@@ -682,6 +682,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		mIsGameStarted = false;
 		mIsMyTurn = false;
 		mIsSideShowRequested = false;
+		misPreparingForNewGame = false;
 
 		if (PhotonNetwork.isMasterClient) {
 			DeckManager.Instance.shuffleCards ();
@@ -690,9 +691,15 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// A round has one winner. A time-out seen by the master and by the player who timed out
+	/// announces it twice; the second is dropped until onPrepareForNewGame.
+	/// </summary>
 	[PunRPC]
 	private void onAnnounceWinner(PhotonPlayer winner, string winnerSeat, long winAmount){
-		announceWinner (winner, winnerSeat, winAmount);
+		if (!misPreparingForNewGame) {
+			announceWinner (winner, winnerSeat, winAmount);
+		}
 	}
 
 	[PunRPC]

@@ -7,7 +7,6 @@ using UnityEngine;
 /// </summary>
 public static class GameScene {
 
-	private static string[] SEATS = { "p1", "p2", "p3", "p4", "p5" };
 	private static Vector3[] SEAT_POS = { new Vector3(300, 200, 0), new Vector3(360, -60, 0), new Vector3(0, -220, 0), new Vector3(-360, -60, 0), new Vector3(-300, 200, 0) };
 	private static string[] SFX = { "card_deal", "invite", "button", "pack", "win", "bonus", "lose", "chat", "chips" };
 
@@ -28,7 +27,7 @@ public static class GameScene {
 		// the five seat holders p1..p5, each holding the seat that onSeatSelected receives
 		game.mSeats = new GameObject[5];
 		for (int i = 0; i < 5; i++) {
-			game.mSeats[i] = seat(screen, SEATS[i], SEAT_POS[i], game);
+			game.mSeats[i] = seat(screen, "p" + (i + 1), SEAT_POS[i]);
 		}
 
 		game.mStatusLabel = label(screen, "StatusLabel", 0, 330);
@@ -71,7 +70,8 @@ public static class GameScene {
 		label(game.mNochipsDlg, "msg", 0, 0);
 		game.mDealer = add(screen, "Dealer", 0, 200, typeof(UI2DSprite));
 		game.mGiftPrefab = prefab(add(null, "Gift", 0, 0, typeof(UISprite)));
-		game.mInviteNotification = hide(add(screen, "InviteNotification", 0, 400, typeof(TweenPosition)));
+		// the banner waits above the screen, active, and its tween slides it in
+		game.mInviteNotification = add(screen, "InviteNotification", 0, 400, typeof(TweenPosition));
 		TweenPosition slide = game.mInviteNotification.GetComponent<TweenPosition>();
 		slide.from = new Vector3(0, 400, 0);
 		slide.to = new Vector3(0, 280, 0);
@@ -99,7 +99,7 @@ public static class GameScene {
 		GameObject image = add(profile, "image", -100, 0);
 		add(image, "progress", 0, 0, typeof(UISprite));
 		add(hide(add(image, "body", 0, 0)), "avatar", 0, 0, typeof(UITexture));
-		dialog(profile, "details", "name", "chips_value", "level_value", "handswon_value", "handsplayed_value", "largestpot_value", "highestchip_value").SetActive(true);
+		labels(add(profile, "details", 100, 0), "name", "chips_value", "level_value", "handswon_value", "handsplayed_value", "largestpot_value", "highestchip_value");
 		screen.AddComponent<UserProfileDlg>().mProfileDlg = profile;
 
 		GameObject dealerInfo = dialog(screen, "DealerInfoDlg", "name", "desc");
@@ -172,17 +172,21 @@ public static class GameScene {
 	/// A seat holder tagged p1..p5 with its PlayerPosition and the children the table finds by
 	/// name; every child sits at its own place so swapSeats visibly moves them.
 	/// </summary>
-	private static GameObject seat(GameObject screen, string tag, Vector3 pos, GamePlayScriptM game) {
+	private static GameObject seat(GameObject screen, string tag, Vector3 pos) {
 		GameObject holder = add(screen, tag, pos.x, pos.y);
 		holder.tag = tag;
 		GameObject seatObj = add(holder, (string)Constants.SEAT_TAG_MAP[tag], 0, -5, typeof(UISprite));
 		seatObj.tag = seatObj.name;
 		PlayerPosition pp = holder.AddComponent<PlayerPosition>();
 		GameObject seatPic = add(holder, "Seat", 0, 5, typeof(UISprite));
-		pp.mSeat = add(seatPic, "Avatar", 0, 10, typeof(UITexture), typeof(ImageDownloader));
-		add(seatPic, "Avatar_other", 0, -10, typeof(UITexture), typeof(ImageDownloader));
-		pp.mAmount = label(holder, "Amount", 0, -60);
-		label(holder, "Amount_other", 0, -80);
+		// p3 shows another player through the "_other" children; swapSeats points mSeat and
+		// mAmount at Avatar and Amount when this player sits there.
+		GameObject avatar = add(seatPic, "Avatar", 0, 10, typeof(UITexture), typeof(ImageDownloader));
+		GameObject avatarOther = add(seatPic, "Avatar_other", 0, -10, typeof(UITexture), typeof(ImageDownloader));
+		UILabel amount = label(holder, "Amount", 0, -60);
+		UILabel amountOther = label(holder, "Amount_other", 0, -80);
+		pp.mSeat = tag == "p3" ? avatarOther : avatar;
+		pp.mAmount = tag == "p3" ? amountOther : amount;
 		pp.mStatus = label(holder, "Status", 0, 60);
 		pp.mWinAnimator = hide(add(holder, "WinAnim", 0, 30, typeof(UISprite), typeof(UISpriteAnimation)));
 		pp.mGiftPos = hide(add(holder, "gift", 50, 0, typeof(UISprite)));
@@ -224,12 +228,15 @@ public static class GameScene {
 	}
 
 	// an inactive dialog holding one label per name
-	private static GameObject dialog(GameObject parent, string name, params string[] labels) {
-		GameObject dlg = hide(add(parent, name, 0, 0));
-		for (int i = 0; i < labels.Length; i++) {
-			label(dlg, labels[i], 0, 40 - 20 * i);
+	private static GameObject dialog(GameObject parent, string name, params string[] names) {
+		return labels(hide(add(parent, name, 0, 0)), names);
+	}
+
+	private static GameObject labels(GameObject parent, params string[] names) {
+		for (int i = 0; i < names.Length; i++) {
+			label(parent, names[i], 0, 40 - 20 * i);
 		}
-		return dlg;
+		return parent;
 	}
 
 	private static GameObject hide(GameObject go) {

@@ -100,7 +100,11 @@ public class Program {
 			if (target == null || tail.Length == 0) { Console.WriteLine("error: no object in: " + line); return; }
 			if (tail.Length == 1) { target.SendMessage(tail[0]); return; }
 			string argText = string.Join(" ", tail, 1, tail.Length - 1);
+			// an item of a closed dialog is found too (the chips kart has no opener in the code)
 			GameObject argObj = GameObject.Find(argText);
+			foreach (GameObject go in Engine.AllGameObjects) {
+				if (argObj == null && (go.name == argText || Engine.PathOf(go).EndsWith("/" + argText))) argObj = go;
+			}
 			int n;
 			object arg = argObj != null ? argObj : int.TryParse(argText, out n) ? (object)n : argText;
 			target.SendMessage(tail[0], arg, SendMessageOptions.DontRequireReceiver);

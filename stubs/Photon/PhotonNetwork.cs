@@ -68,8 +68,8 @@ public static class PhotonNetwork
 		try {
 			tcp.Connect(host, port);
 		} catch (Exception e) {
-			Debug.LogError("Photon: cannot reach the relay at " + host + ":" + port + ": " + e.Message);
 			post(gen, () => {
+				Debug.LogError("Photon: cannot reach the relay at " + host + ":" + port + ": " + e.Message);
 				mConnecting = false;
 				callback("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
 				callback("OnDisconnectedFromPhoton");

@@ -129,7 +129,7 @@ class Rest
 		JsonObject inv = JsonNode.Parse(body).AsObject();
 		inv["from"] = (string)me["id"];
 		mInvitations.Add(inv);
-		int sent = inv["friend_ids"].AsArray().Count(id => user("fb_id", (string)id) != null);
+		int sent = inv["friend_ids"].AsArray().Count(id => user("id", (string)id) != null);
 		Program.print("http: invitation " + mInvitations.Count + " from " + me["name"] + " to " + inv["friend_ids"].ToJsonString() + ": " + inv["data"].ToJsonString());
 		return new JsonObject { ["sent"] = sent };
 	}
