@@ -129,21 +129,31 @@ public sealed class Table : IDisposable
 	static readonly string[] USERS = { "alice", "bob", "carol", "dave", "erin", "frank" };
 	readonly List<Proc> mProcs = new List<Proc>();
 	public readonly string PrefsDir = Directory.CreateTempSubdirectory("h7prefs").FullName;
-	public readonly Proc Server;
-	readonly int mRelayPort, mHttpPort;
+	public Proc Server { get; private set; }
+	int mRelayPort, mHttpPort;
 
 	/// <summary>users: the server's users file (JSON); null for the one beside the server.</summary>
 	public Table(string users = null)
 	{
-		mRelayPort = freePort();
-		mHttpPort = freePort();
-		string args = "--relay-port " + mRelayPort + " --http-port " + mHttpPort;
+		string args = "";
 		if (users != null) {
 			File.WriteAllText(Path.Combine(PrefsDir, "users.json"), users);
-			args += " --users \"" + Path.Combine(PrefsDir, "users.json") + "\"";
+			args = " --users \"" + Path.Combine(PrefsDir, "users.json") + "\"";
 		}
-		Server = add(new Proc(this, "server", "Server.dll", args));
-		Server.WaitFor("^http: listening");
+		for (int attempt = 1; ; attempt++) {		// a free port may be taken again before the server binds it
+			mRelayPort = freePort();
+			mHttpPort = freePort();
+			Server = add(new Proc(this, "server", "Server.dll", "--relay-port " + mRelayPort + " --http-port " + mHttpPort + args));
+			try {
+				Server.WaitFor("^http: listening");
+				return;
+			} catch (Exception) when (attempt < 3) {
+				Server.Dispose();
+			} catch (Exception) {
+				Dispose();
+				throw;
+			}
+		}
 	}
 
 	static int freePort()

@@ -148,9 +148,8 @@ public class TurnTimeOutTests
 		using Table t = new Table();
 		var (alice, bob) = t.Dealt();
 		DateTime turn = DateTime.UtcNow;
-		bob.WaitFor("^onGamePlayTimeOver", 45);
+		alice.WaitFor(@"p1/Amount: TIMED OUT$", 45);	// bob's timer or the master's, whichever runs out first
 		Assert.InRange((DateTime.UtcNow - turn).TotalSeconds, 25, 40);
-		alice.WaitFor(@"p1/Amount: TIMED OUT$");
 		alice.WaitFor(@"Notification:  Winner: alice$");
 		bob.WaitFor(@"Notification:  Winner: alice$");
 	}

@@ -1,8 +1,6 @@
 // Jobs one player does at the table (or with a second one only watching), the network test scene and
 // the example program, through the programs.
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;

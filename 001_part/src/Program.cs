@@ -49,6 +49,8 @@ public class Program {
 			int rest = 33 - (int)((clock.Elapsed.TotalSeconds - now) * 1000);
 			if (rest > 0) Thread.Sleep(rest);
 		}
+		// the engine would go on to the next scene: a request in flight (the stats post on quit) ends first
+		for (int i = 0; i < 50 && WWW.InFlight > 0; i++) Thread.Sleep(100);
 	}
 
 	private static string opt(string[] args, string key, string def) {

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -14,6 +15,7 @@ namespace UnityEngine
 	{
 		static readonly HttpClient sHttp = new HttpClient();
 		static readonly string[] sMappedHosts = { "teenpatti-server.example", "files.example" };
+		static int sInFlight;
 		volatile bool mDone;
 		string mError;
 		byte[] mBytes = new byte[0];
@@ -25,6 +27,7 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
+			Interlocked.Increment(ref sInFlight);
 			Task.Run(() => Fetch(url, postData, headers));
 		}
 
@@ -47,8 +50,11 @@ namespace UnityEngine
 				}
 			}
 			catch (Exception e) { mError = e.Message; }
-			finally { mDone = true; }
+			finally { mDone = true; Interlocked.Decrement(ref sInFlight); }
 		}
+
+		// Requests not answered yet (the start lets them finish before the program ends).
+		public static int InFlight { get { return sInFlight; } }
 
 		// https://teenpatti-server.example/... and https://files.example/... go to GAME_SERVER_URL with the same path and query.
 		static string Rewrite(string address)
