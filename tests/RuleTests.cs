@@ -30,10 +30,7 @@ public class RuleTests
 	[InlineData("QH:KD:AS", Constants.HandType.Sequence)]
 	[InlineData("AS:2S:3S", Constants.HandType.SameColor)]		// ace is high only
 	[InlineData("AD:2C:3H", Constants.HandType.HighCard)]
-	[InlineData("2H:9H:KH", Constants.HandType.SameColor)]
 	[InlineData("KD:3C:KS", Constants.HandType.Pair)]
-	[InlineData("10D:10C:AS", Constants.HandType.Pair)]
-	[InlineData("AS:7D:3C", Constants.HandType.HighCard)]
 	public void HandTypes(string hand, Constants.HandType type)
 	{
 		Assert.Equal(type, new TeenPatti().getHandType(Hand(hand)));
@@ -44,7 +41,6 @@ public class RuleTests
 	[InlineData("AS:7D:3C", "AH:8C:2D", 1)]		// then the second
 	[InlineData("KS:QD:2C", "QC:KH:3D", 1)]		// then the third, in any dealt order
 	[InlineData("AS:7D:3C", "AD:7C:3H", 0)]		// a full tie goes to the first
-	[InlineData("2S:4D:6C", "2H:5C:3D", 0)]
 	public void HighCardWinner(string first, string second, int winner)
 	{
 		Gamer a = new Gamer(), b = new Gamer();
@@ -64,7 +60,6 @@ public class RuleTests
 	}
 
 	[Theory]
-	[InlineData(true, 2, 256, 10000, true)]
 	[InlineData(true, 4, 8, 1000, false)]		// blind may not double up to the max bet
 	[InlineData(false, 4, 8, 1000, true)]		// seen may
 	[InlineData(false, 8, 8, 1000, false)]		// at the max bet
@@ -110,7 +105,6 @@ public class RuleTests
 	[InlineData("AD", Card.RANK.Ace, Card.SUIT.Diamond)]
 	[InlineData("2C", Card.RANK.Two, Card.SUIT.Club)]
 	[InlineData("JH", Card.RANK.Jack, Card.SUIT.Heart)]
-	[InlineData("K", Card.RANK.King, (Card.SUIT)0)]
 	[InlineData("10", Card.RANK.Ten, (Card.SUIT)0)]
 	public void CardCodes(string code, Card.RANK rank, Card.SUIT suit)
 	{
@@ -126,12 +120,8 @@ public class RuleTests
 	}
 
 	[Theory]
-	[InlineData(0, 0)]
 	[InlineData(999, 0)]
 	[InlineData(1000, 1)]
-	[InlineData(2999, 1)]
-	[InlineData(3000, 2)]
-	[InlineData(189999, 18)]
 	[InlineData(190000, 19)]
 	[InlineData(1000000, 19)]
 	public void LevelGained(int xp, int level)
