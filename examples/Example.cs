@@ -227,20 +227,14 @@ static class Example
 		return go;
 	}
 
-	// Photon's serialize pass: the owner writes a stream, its values travel, the copy reads them. The
-	// stand-in's PhotonStream and PhotonMessageInfo constructors are internal, so reflection reaches them.
+	// Photon's serialize pass: the owner writes a stream, its values travel, the copy reads them.
 	static void Pass(MonoBehaviour owner, MonoBehaviour copy)
 	{
 		List<object> values = new List<object>();
-		object info = Make(typeof(PhotonMessageInfo), PhotonNetwork.player, owner.GetComponent<PhotonView>());
-		OnSerialize(owner, Make(typeof(PhotonStream), true, values), info);
+		PhotonMessageInfo info = new PhotonMessageInfo(PhotonNetwork.player, owner.GetComponent<PhotonView>());
+		OnSerialize(owner, new PhotonStream(true, values), info);
 		Say("serialize pass: the owner wrote [" + string.Join(", ", values) + "]");
-		OnSerialize(copy, Make(typeof(PhotonStream), false, new List<object>(values)), info);
-	}
-
-	static object Make(Type type, params object[] args)
-	{
-		return Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.NonPublic, null, args, null);
+		OnSerialize(copy, new PhotonStream(false, new List<object>(values)), info);
 	}
 
 	static void OnSerialize(MonoBehaviour c, object stream, object info)

@@ -127,7 +127,7 @@ public class PhotonStream
 	public bool isWriting { get; private set; }
 	public bool isReading { get { return !isWriting; } }
 
-	internal PhotonStream(bool write, List<object> values) { isWriting = write; mValues = values; }
+	public PhotonStream(bool write, List<object> values) { isWriting = write; mValues = values; }
 
 	public void SendNext(object obj) { mValues.Add(obj); }
 	public object ReceiveNext() { return mValues[mNext++]; }
@@ -139,7 +139,7 @@ public class PhotonMessageInfo
 	public readonly double timestamp;
 	public readonly PhotonView photonView;
 
-	internal PhotonMessageInfo(PhotonPlayer sender, PhotonView view)
+	public PhotonMessageInfo(PhotonPlayer sender, PhotonView view)
 	{
 		this.sender = sender; photonView = view; timestamp = PhotonNetwork.time;
 	}
