@@ -345,7 +345,8 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 			else
 			{
 				LogDebug.Log ("======Comparing High Cards=======");
-				winner = getHighCardPlayer(activePlayers);
+				// Only the players holding the top hand type compare their cards.
+				winner = getHighCardPlayer(activePlayers.FindAll(delegate(PhotonPlayer p) { return handList[activePlayers.IndexOf(p)] == highHandType; }));
 				updateCustomProperties (Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_WIN_TYPE, "HighCard",winner);
 			}
 		}
