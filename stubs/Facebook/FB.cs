@@ -36,7 +36,7 @@ namespace Facebook.Unity
 			IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "",
 			FacebookDelegate<IAppRequestResult> callback = null)
 		{
-			Console.WriteLine("[facebook] app request: message=" + message + ", filters=" + (filters == null ? "" : string.Join(",", filters))
+			Engine.Print("[facebook] app request: message=" + message + ", filters=" + (filters == null ? "" : string.Join(",", filters))
 				+ ", data=" + data + ", title=" + title);
 			Console.Out.Flush();
 			if (callback == null) return;

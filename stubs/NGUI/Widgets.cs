@@ -23,7 +23,7 @@ public class UILabel : UIWidget
 		{
 			if (mText == value) return;
 			mText = value;
-			Console.WriteLine("label " + Engine.PathOf(gameObject) + ": " + value);
+			Engine.Print("label " + Engine.PathOf(gameObject) + ": " + value);
 			Console.Out.Flush();
 		}
 	}
@@ -43,7 +43,7 @@ public class UISprite : UIWidget
 			mSpriteName = value;
 			if (gameObject != null && gameObject.activeInHierarchy)
 			{
-				Console.WriteLine("sprite " + Engine.PathOf(gameObject) + ": " + value);
+				Engine.Print("sprite " + Engine.PathOf(gameObject) + ": " + value);
 				Console.Out.Flush();
 			}
 		}

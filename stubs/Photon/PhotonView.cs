@@ -49,16 +49,16 @@ public class PhotonView : MonoBehaviour
 		}
 	}
 
-	// Any visibility, declared on the class or a base class; an extra PhotonMessageInfo parameter is allowed.
+	// The engine's SendMessage lookup (any visibility, the class or a base class); an extra PhotonMessageInfo parameter is allowed.
 	static MethodInfo find(object target, string name, int argc)
 	{
-		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-			foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-				ParameterInfo[] ps = mi.GetParameters();
-				if (mi.Name == name && (ps.Length == argc || ps.Length == argc + 1 && ps[argc].ParameterType == typeof(PhotonMessageInfo)))
-					return mi;
-			}
-		return null;
+		MethodInfo mi = Engine.FindMethod(target.GetType(), name, argc);
+		if (mi == null) {
+			mi = Engine.FindMethod(target.GetType(), name, argc + 1);
+			if (mi != null && mi.GetParameters()[argc].ParameterType != typeof(PhotonMessageInfo))
+				mi = null;
+		}
+		return mi;
 	}
 
 	static void invoke(MethodInfo mi, object target, object[] args)
