@@ -1,5 +1,5 @@
 // The round at a two-player table, through the programs: deal, betting, see, pack, show, time-out,
-// a player leaving or pausing. alice (front seat p3, master) and bob (top right p1) are seated; bob
+// a player leaving, the master pausing mid-game or between rounds. alice (front seat p3, master) and bob (top right p1) are seated; bob
 // has the first turn.
 using System;
 using System.Linq;
@@ -136,6 +136,13 @@ public class RoundTests
 		bob.Send("onBlindChal");
 		t.Server.WaitFor(@"rpc onSetTurn from actor 2 \(bob\)");	// the new master passes the turn
 		alice.WaitFor("^onMyturn, activePlayers: 2");
+		// between rounds: the paused master's countdown ends with it, the new master deals the next round
+		alice.Send("onPack");
+		bob.WaitFor(@"Notification: New Game starts in 3$");
+		bob.Type("pause");
+		t.Server.WaitFor(@"actor 2 \(bob\) made actor 1 \(alice\) master");
+		t.Server.WaitFor(@"rpc onDealCard from actor 1 \(alice\) to actor 2", 20);
+		bob.WaitFor("^My Cards: ");
 	}
 }
 

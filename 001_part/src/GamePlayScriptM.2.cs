@@ -786,5 +786,9 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	private void onPlayerPause(PhotonPlayer player, bool wasMaster){
 		LogDebug.Log ("onPlayerPause: " + player.name + " wasMaster: " + wasMaster);
 		mBoardNotification.setText (player.name + " has paused the game");
+		// The paused master's next round ends with it; between rounds the new master starts one.
+		if (wasMaster && PhotonNetwork.isMasterClient && (!mIsGameStarted || misPreparingForNewGame)) {
+			Invoke ("newGameStartTimer", 3);
+		}
 	}
 }
