@@ -1,6 +1,6 @@
 // The round at a two-player table, through the programs: deal, betting, see, pack, show, time-out,
-// a player leaving, the master pausing mid-game or between rounds. alice (front seat p3, master) and bob (top right p1) are seated; bob
-// has the first turn.
+// a player leaving, the master pausing mid-game or between rounds. alice (front seat p3, master)
+// and bob (top right p1) are seated; bob has the first turn.
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
