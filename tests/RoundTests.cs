@@ -123,7 +123,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void MasterPausingMidGameHandsTheTableOver()
+	public void MasterPausingMidGameOrBetweenRoundsHandsTheTableOver()
 	{
 		using Table t = new Table();
 		var (alice, bob) = t.Dealt();
