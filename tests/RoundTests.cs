@@ -98,14 +98,17 @@ public class RoundTests
 		var (alice, bob) = t.Dealt();
 		bob.Send("onBlindChal");
 		alice.WaitFor("^onMyturn, activePlayers: 2");
+		alice.Send("onIncrementBet");
+		alice.WaitFor(@"Controls/Amount/Label: \$4$");
 		alice.Send("onShowGame");
+		alice.WaitFor(@"p3/Amount: \$9994$");			// the raised show is paid once
 		bob.WaitFor(@"Notification: Show by alice$");
 		Match m = alice.WaitMatch(@"Notification:  Winner: (\w+) Type: (HighCard|Pair|Sequence|Pure Sequence|Same Color|Trail)$");
 		bob.WaitFor(Regex.Escape(m.Value) + "$");
-		string winner = m.Groups[1].Value == "alice" ? "Alice" : "Bob", loser = winner == "Alice" ? "Bob" : "Alice";
-		// boot 2 each, bob's blind 2 and alice's show 2: the pot of 8 goes to the winner
-		t.Server.Saw(@"^http: stats of " + winner + ": chips=10004, .*hands_won=1, hands_played=1, .*largest_pot_won=8");
-		Assert.Matches(@"chips=9996, .*hands_won=0, hands_played=1", t.Server.Saw(@"^http: stats of " + loser + ": "));
+		bool aliceWon = m.Groups[1].Value == "alice";
+		// boot 2 each, bob's blind 2 and alice's raised show 4: the pot of 10 goes to the winner
+		t.Server.Saw(@"^http: stats of " + (aliceWon ? "Alice: chips=10004" : "Bob: chips=10006") + ", .*hands_won=1, hands_played=1, .*largest_pot_won=10");
+		Assert.Matches((aliceWon ? "chips=9996" : "chips=9994") + ", .*hands_won=0, hands_played=1", t.Server.Saw(@"^http: stats of " + (aliceWon ? "Bob" : "Alice") + ": "));
 	}
 
 	[Fact]
@@ -143,6 +146,11 @@ public class RoundTests
 		t.Server.WaitFor(@"actor 2 \(bob\) made actor 1 \(alice\) master");
 		t.Server.WaitFor(@"rpc onDealCard from actor 1 \(alice\) to actor 2", 20);
 		bob.WaitFor("^My Cards: ");
+		// alice holds the table a second time: bob's seat is free once he leaves
+		bob.Type("quit");
+		alice.WaitFor("^OnPhotonPlayerDisConnected bob$");
+		t.Player("carol").Send("onSeatSelected", "seat_top_right");
+		alice.WaitFor("^playerSeated: carol p1$");
 	}
 }
 

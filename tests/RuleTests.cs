@@ -80,6 +80,7 @@ public class RuleTests
 		Assert.False(g.canIncrementBet());			// one raise a turn
 		g.decrementBet();
 		Assert.Equal(2, g.getBetAmount());
+		Assert.Equal(10000, g.getPlayerMoney());	// the raise is given back
 		Assert.True(g.canIncrementBet());
 		g.incrementBet();
 		g.resetIncrements();

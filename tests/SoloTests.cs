@@ -29,6 +29,8 @@ public class SoloTests
 		alice.Send("onSeatSelected", "seat_front");
 		alice.WaitFor("p3/Status: alice$");
 		Assert.NotEmpty(alice.All(@"p3/Amount: \$10000$"));
+		t.Player("carol").Type("quit");				// one who only watched leaves: alice waits alone
+		alice.WaitFor("Notification: Waiting...$");
 		Proc bob = t.Player("bob");
 		bob.WaitFor("p3/Status: alice$");			// seated before bob came
 		bob.WaitFor(@"p3/Amount_other: \$10000$");
@@ -160,6 +162,7 @@ public class SoloTests
 		ex.WaitFor(@"^box after the drag from \(110, 55\) to \(210, 155\): \(200\.0, 150\.0, 0\.0\)$");
 		ex.WaitFor(@"inside PlayerCollider \(the bounds check Drop makes\) True$");
 		ex.WaitFor(@"inside PlayerCollider \(the bounds check Drop makes\) False$");
+		ex.WaitFor("^copy's label after the pass and a frame: 'Asha - 2500 chips' ");
 		ex.WaitFor("^copy's label once its view is this client's: 'Asha - 2500 chips'$");
 		ex.WaitFor("^copy's texture after the pass and a frame: avatar_1001$");
 	}

@@ -367,7 +367,7 @@ public class Constants {
 
     public static string[] GIFTS_DRINKS = {
         "Drink01", "Drink02", "Drink03", "Drink04", "Drink05",
-        "Drink06", "Drink05", "Drink08", "Drink09", "Drink10",
+        "Drink06", "Drink07", "Drink08", "Drink09", "Drink10",
         "Drink11", "Drink12", "Drink13", "Drink14", "Drink15",
         "Drink16", "Drink17"};
 

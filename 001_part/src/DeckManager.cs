@@ -138,7 +138,7 @@ public class DeckManager : MonoBehaviour
 				// becomes the new deck order.
 				while (mCardsDeck.Count > 0)
 					{		float  tempCardFloat 	= mCardsDeck.Count;
-							int cardCount			= (int)UnityEngine.Random.Range(0.0f, tempCardFloat);
+							int cardCount			= UnityEngine.Random.Range(0, mCardsDeck.Count);
 							NewCardDeck.Add( mCardsDeck[cardCount]);
 							mCardsDeck.RemoveAt(cardCount);									// get a random card from the deck to get the random outcome
 					}
@@ -156,7 +156,7 @@ public class DeckManager : MonoBehaviour
 		{		List<GameObject> NewCardDeck 			= new List<GameObject>();				// Sharing the same Deck Model for the Client and the Server 
 				while (cards.Count > 0)
 						{	float tempCardFloat	= cards.Count;
-								int cardCount		= (int)(UnityEngine.Random.Range(0.0f, tempCardFloat));
+								int cardCount		= UnityEngine.Random.Range(0, cards.Count);
 								NewCardDeck.Add(cards[cardCount]);
 								cards.RemoveAt(cardCount);								// get a random card from the deck to get the random outcome
 						}

@@ -372,6 +372,10 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		TeenPatti tp = new TeenPatti ();
 		Gamer highGamer = tp.getHighestCardGamer (gamers);
 		PhotonPlayer pp = getPhotonPlayer (highGamer);
+		foreach(Gamer gamer in gamers)
+		{
+			Destroy(gamer.gameObject);
+		}
 		return pp;
 	}
 	

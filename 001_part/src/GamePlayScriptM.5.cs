@@ -100,7 +100,12 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
             playSound(2); //SoundIndexBank.SOUND_BUTTON_SUBMIT
 
             int betAmount = mThisPlayer.getBetAmount();
-            long playerMoney = mThisPlayer.getPlayerMoney() - betAmount;
+            // As in onBlindChal: the synced chips, which a raise has not touched yet.
+            long playerMoney = (long)(PhotonNetwork.player.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_MONEY]) - betAmount;
+            if (playerMoney < 0)
+            {
+                playerMoney = 0;
+            }
             mThisPlayer.setPlayerMoney(playerMoney);
             updateCustomProperties(Constants.PHOTON_CUST_PROP_KEY_PLAYER_MONEY, playerMoney, PhotonNetwork.player);
             String seatTag = (String)(PhotonNetwork.player.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG]);

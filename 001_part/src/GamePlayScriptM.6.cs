@@ -326,6 +326,12 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 			friends.Sort(new LeaderboardSort());
 			mLeaderboard.show (friends, mThisPlayer.mFBId);
 			mIsShowingDlg = true;
+			// The rows hold copies, so the friends' objects go; the local player stays.
+			foreach(Gamer friend in friends) {
+				if(friend != mThisPlayer) {
+					Destroy(friend.gameObject);
+				}
+			}
 		} else {
 			mNotificationDlg.show ("No Friends!", "None of your friends have installed Teen Patti");
 		}

@@ -568,13 +568,16 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
         updateCustomProperties(Constants.PHOTON_CUST_PROP_KEY_PLAYER_IS_SEATED, false, player);
 
         string seatTag = (string)player.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
-        clearOfflineSeat(seatTag);
-
-        GameObject go = GameObject.FindGameObjectWithTag(seatTag);
-        if (go != null)
+        if (!string.IsNullOrEmpty(seatTag))
         {
-            PlayerPosition pPos = go.GetComponent<PlayerPosition>();
-			pPos.mGiftPos.SetActive(false);
+            clearOfflineSeat(seatTag);
+
+            GameObject go = GameObject.FindGameObjectWithTag(seatTag);
+            if (go != null)
+            {
+                PlayerPosition pPos = go.GetComponent<PlayerPosition>();
+                pPos.mGiftPos.SetActive(false);
+            }
         }
 
         // Only the master keeps mOccupaidSeats. OnMasterClientSwitched rebuilds it on whichever
@@ -684,15 +687,14 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
         if (getActivePlayersCount() == 0 && arrPlyaers.Length >= 2)
         {
             int onBoardCount = 0;
-            // The count stops at the first player without a seat tag. So it counts only the
-            // leading run of seated players in playerList order, not every seated player.
+            // Players without a seat tag are skipped, so every seated player is counted.
             for (int ctr = 0; ctr < arrPlyaers.Length; ctr++)
             {
                 PhotonPlayer pPlayer = arrPlyaers[ctr];
                 string seat = (string)pPlayer.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
                 if (string.IsNullOrEmpty(seat))
                 {
-                    break;
+                    continue;
                 }
                 onBoardCount++;
             }
@@ -717,6 +719,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
         if (PhotonNetwork.isMasterClient)
         {
             // add seated player info
+            mOccupaidSeats.Clear();
             foreach (PhotonPlayer player in arrPlayers)
             {
                 string key = Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG;

@@ -180,13 +180,13 @@ public class Gamer : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A bet of 200 with last increment 100 returns to 100. mMoney is then reduced by that
-	/// resulting bet. Clearing mLastIncrement lets canIncrementBet allow another raise.
+	/// A bet of 200 with last increment 100 returns to 100, and the 200 that incrementBet took
+	/// from mMoney comes back. Clearing mLastIncrement lets canIncrementBet allow another raise.
 	/// </summary>
 	public void decrementBet() {
+		mMoney = mMoney + mBetAmount;
 		mBetAmount -= mLastIncrement;
 		mLastIncrement = 0;
-		mMoney = mMoney - mBetAmount;
 	}
 
 	/// <summary>

@@ -26,11 +26,12 @@ public class ImageDownloader : MonoBehaviour {
 		while(!www.isDone) {
 			yield return null;
 		}
-		if(www.isDone) {
+		if(www.isDone && www.error == null) {
 			Texture2D texture = new Texture2D(100, 100, TextureFormat.ARGB32, false);
 			www.LoadImageIntoTexture(texture);
 			// Needs a UITexture on the same GameObject.
 			gameObject.GetComponent<UITexture>().mainTexture = texture;
 		}
+		www.Dispose();
 	}
 }

@@ -21,13 +21,14 @@ public class NWLabel : Photon.MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The owner sends the UILabel text; remote copies store what arrives in mLabel.
+	/// The owner sends the UILabel text; remote copies store what arrives in mLabel and show it.
 	/// </summary>
 	void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info){
 		if(stream.isWriting) {
 			stream.SendNext(GetComponent<UILabel>().text);
 		} else {
 			mLabel = (string)stream.ReceiveNext();
+			GetComponent<UILabel>().text = mLabel;
 		}
 	}
 

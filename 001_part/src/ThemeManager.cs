@@ -118,7 +118,7 @@ public class ThemeManager: MonoBehaviour {
 	
 	public UIAtlas GetAtlasForCurrentCardBackTheme()
 	{
-		return Set1CardFrontAtlas;
+		return CardBackAtlas;
 		
 	}
 	

@@ -26,6 +26,8 @@ public class UserProfileDlg : MonoBehaviour {
 	public void show(Gamer player)
 	{
 		player.dump();
+		// A download still running for the player shown before must not replace this avatar.
+		StopAllCoroutines();
 		mAvatar = mProfileDlg.transform.FindChild("image").gameObject;
 		// The progress indicator stays visible until the avatar texture is set.
 		mAvatar.transform.FindChild("progress").gameObject.SetActive(true);
@@ -82,7 +84,7 @@ public class UserProfileDlg : MonoBehaviour {
 			
 		}
 		
-		if(www.isDone) 
+		if(www.isDone && www.error == null) 
 		{
 			// The 100x100 size is only a starting size, because LoadImageIntoTexture resizes the
 			// texture to the downloaded image.

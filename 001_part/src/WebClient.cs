@@ -9,7 +9,7 @@ class WebClient : MonoBehaviour {
 
 	/// <summary>
 	/// Only one requestor and code are stored. Each call that takes a reqCode overwrites them, and
-	/// WaitForRequest reads them when a reply arrives, not when its request was sent.
+	/// WaitForRequest keeps them as they are when its request is sent.
 	/// </summary>
 	private int REQ_CODE;
 	private GameObject mRequestor;	
@@ -156,26 +156,28 @@ class WebClient : MonoBehaviour {
 	/// </summary>
 	private IEnumerator WaitForRequest(WWW www)
 	{
+		int reqCode = REQ_CODE;
+		GameObject requestor = mRequestor;
 	    // Wait for download to complete
 	    yield return www;
 	    // A null error means success. On error, only codes 1 and 6 notify the requestor.
 	    if (www.error == null)
 		{
 			Debug.Log("WWW Ok!: " + www.text);
-			switch(REQ_CODE)
+			switch(reqCode)
 			{
 				case 1:
 					Debug.Log("REQ_CODE: WWW_REQ_LOGIN");
-					mRequestor.SendMessage(Constants.WWW_RESP_MSG_LOGIN, www.text, SendMessageOptions.DontRequireReceiver);
+					requestor.SendMessage(Constants.WWW_RESP_MSG_LOGIN, www.text, SendMessageOptions.DontRequireReceiver);
 					break;
 				case 3:
-					mRequestor.SendMessage(Constants.WWW_RESP_MSG_DEV_REG, www.text, SendMessageOptions.DontRequireReceiver);
+					requestor.SendMessage(Constants.WWW_RESP_MSG_DEV_REG, www.text, SendMessageOptions.DontRequireReceiver);
 					break;
 				case 6:
-					mRequestor.SendMessage(Constants.WWW_RESP_MSG_GET_FRIENDS_SUCCESS, www.text, SendMessageOptions.DontRequireReceiver);
+					requestor.SendMessage(Constants.WWW_RESP_MSG_GET_FRIENDS_SUCCESS, www.text, SendMessageOptions.DontRequireReceiver);
 					break;
 				case 8:
-					mRequestor.SendMessage(Constants.WWW_RESP_MSG_GET_LEADERBOARD_SUCCESS, www.text, SendMessageOptions.DontRequireReceiver);
+					requestor.SendMessage(Constants.WWW_RESP_MSG_GET_LEADERBOARD_SUCCESS, www.text, SendMessageOptions.DontRequireReceiver);
 					break;
 				case 2:
 					break;
@@ -186,18 +188,18 @@ class WebClient : MonoBehaviour {
 	    else
 		{
 			Debug.Log("WWW Error: " + www.error);
-			switch(REQ_CODE)
+			switch(reqCode)
 			{
 				case 1:
 					Debug.Log("REQ_CODE: WWW_REQ_LOGIN");
-					mRequestor.SendMessage(Constants.WWW_RESP_MSG_LOGIN_FAILURE, www.text, SendMessageOptions.DontRequireReceiver);
+					requestor.SendMessage(Constants.WWW_RESP_MSG_LOGIN_FAILURE, www.text, SendMessageOptions.DontRequireReceiver);
 					break;
 				case 3:
 					break;
 				case 2:
 					break;
 				case 6:
-					mRequestor.SendMessage(Constants.WWW_RESP_MSG_GET_FRIENDS_FAILURE, www.text, SendMessageOptions.DontRequireReceiver);
+					requestor.SendMessage(Constants.WWW_RESP_MSG_GET_FRIENDS_FAILURE, www.text, SendMessageOptions.DontRequireReceiver);
 					break;
 			}
 		}

@@ -94,6 +94,8 @@ namespace UnityEngine
 		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
+			// as in the engine: an empty tag is not a defined tag
+			if (string.IsNullOrEmpty(tag)) throw new ArgumentException("Tag: " + tag + " is not defined.");
 			return Engine.sObjects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 		}
 	}

@@ -81,6 +81,9 @@ namespace UnityEngine
 			tex.ReadSize(mBytes);
 			if (string.IsNullOrEmpty(tex.name) && url != null) tex.name = Path.GetFileNameWithoutExtension(url.Split('?')[0].TrimEnd('/'));
 		}
+
+		// Lets the downloaded bytes go.
+		public void Dispose() { mBytes = null; }
 	}
 
 	public class WWWForm
