@@ -137,7 +137,7 @@ public class DeckManager : MonoBehaviour
 				// Each pass moves one randomly chosen card into the new list, so the removal order
 				// becomes the new deck order.
 				while (mCardsDeck.Count > 0)
-					{		float  tempCardFloat 	= mCardsDeck.Count;
+					{
 							int cardCount			= UnityEngine.Random.Range(0, mCardsDeck.Count);
 							NewCardDeck.Add( mCardsDeck[cardCount]);
 							mCardsDeck.RemoveAt(cardCount);									// get a random card from the deck to get the random outcome
@@ -155,7 +155,7 @@ public class DeckManager : MonoBehaviour
 	public static List<GameObject> ShuffleDeck(List<GameObject> cards)
 		{		List<GameObject> NewCardDeck 			= new List<GameObject>();				// Sharing the same Deck Model for the Client and the Server 
 				while (cards.Count > 0)
-						{	float tempCardFloat	= cards.Count;
+						{
 								int cardCount		= UnityEngine.Random.Range(0, cards.Count);
 								NewCardDeck.Add(cards[cardCount]);
 								cards.RemoveAt(cardCount);								// get a random card from the deck to get the random outcome
