@@ -1,3 +1,12 @@
+/**************************************************
+ * @file GamePlayScriptM.cs
+ *
+ * @brief The master controller file for Gameplay
+ *        scene. Contains all game logic for the
+ *        Teenzpatti gameplay
+ *
+ **************************************************/
+
 using System.Collections;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
@@ -5,6 +14,9 @@ using Holoville.HOTween;
 using UnityEngine;
 
 
+/**
+ *  @brief The GamePlayScriptM(aster) class handles all the multiplayer logic.
+ */
 public partial class GamePlayScriptM : Photon.MonoBehaviour {
 
     public GameObject[] mSeats;

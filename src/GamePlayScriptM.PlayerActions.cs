@@ -1,12 +1,3 @@
-/**************************************************
- * @file GamePlayScriptM.cs
- *
- * @brief The master controller file for Gameplay
- *        scene. Contains all game logic for the
- *        Teenzpatti gameplay
- *
- **************************************************/
-
 using UnityEngine;
 using System;
 using System.Collections.Generic;
@@ -14,9 +5,6 @@ using Random = UnityEngine.Random;
 using Holoville.HOTween;
 using Gma.Common;
 
-/**
- *  @brief The GamePlayScriptM(aster) class handles all the multiplayer logic.
- */
 public partial class GamePlayScriptM : Photon.MonoBehaviour
 {
     public void onBlindChal()
