@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Random = UnityEngine.Random;
 using Holoville.HOTween;
-using Gma.Common;
 
 public partial class GamePlayScriptM : Photon.MonoBehaviour
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using PlayerPref = PlayerSettings.PlayerPref;
-
 public class InviteDlg : MonoBehaviour {
 
 	public GameObject mDialog;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using PlayerPref = PlayerSettings.PlayerPref;
-
 public class LevelUpDlg : MonoBehaviour {
 
 	public GameObject mDialog;
