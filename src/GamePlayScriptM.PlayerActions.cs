@@ -451,11 +451,11 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
             Color32 color = src.GetComponent<UISprite>().color;
             if (makeTransparent)
             {
-                src.GetComponent<UISprite>().color = new Color32(color.r, color.g, color.b, (byte)160);
+                src.GetComponent<UISprite>().color = new Color32(color.r, color.g, color.b, 160);
             }
             else
             {
-                src.GetComponent<UISprite>().color = new Color32(color.r, color.g, color.b, (byte)255);
+                src.GetComponent<UISprite>().color = new Color32(color.r, color.g, color.b, 255);
             }
             
         }
@@ -468,11 +468,11 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
             Color32 color = src.GetComponent<UILabel>().color;
             if (makeTransparent)
             {
-                src.GetComponent<UILabel>().color = new Color32(color.r, color.g, color.b, (byte)160);
+                src.GetComponent<UILabel>().color = new Color32(color.r, color.g, color.b, 160);
             }
             else
             {
-                src.GetComponent<UILabel>().color = new Color32(color.r, color.g, color.b, (byte)255);
+                src.GetComponent<UILabel>().color = new Color32(color.r, color.g, color.b, 255);
             }
         }
     }

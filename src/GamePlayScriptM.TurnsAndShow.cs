@@ -483,7 +483,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	private IEnumerator acceptSideShow(){
 		hideSideShowDlg();
 		turnUpCards(mSideShowReqPlayer);
-		photonView.RPC("onAcceptSideShow", mSideShowReqPlayer, (PhotonPlayer)PhotonNetwork.player);
+		photonView.RPC("onAcceptSideShow", mSideShowReqPlayer, PhotonNetwork.player);
 		string othPlayerCards = (string)mSideShowReqPlayer.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_CARDS];
 		string thisPlayerCards = (string)PhotonNetwork.player.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_CARDS];
 		Gamer otherPlayer = new Gamer(null);
@@ -499,7 +499,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		if(otherHandType > thisHandType)
 		{
 			yield return new WaitForSeconds(2);
-			photonView.RPC("onResponseToSideShow", PhotonTargets.Others, (PhotonPlayer)PhotonNetwork.player, mSideShowReqPlayer, true, true);
+			photonView.RPC("onResponseToSideShow", PhotonTargets.Others, PhotonNetwork.player, mSideShowReqPlayer, true, true);
 			mBoardNotification.setText("You Lost in Side Show");
 			forcePack();
 			turndownCards(mSideShowReqPlayer, true);
@@ -507,7 +507,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		else if(otherHandType < thisHandType)
 		{
 			yield return new WaitForSeconds(2);
-			photonView.RPC("onResponseToSideShow", PhotonTargets.Others, (PhotonPlayer)PhotonNetwork.player, mSideShowReqPlayer, true, false);
+			photonView.RPC("onResponseToSideShow", PhotonTargets.Others, PhotonNetwork.player, mSideShowReqPlayer, true, false);
 			mBoardNotification.setText("You Win in Side Show");
 			
 		}
@@ -521,13 +521,13 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 			Gamer winner = tp.getHighestCardGamer (gamers);
 			if(winner.Equals (otherPlayer))
 			{
-				photonView.RPC("onResponseToSideShow", PhotonTargets.Others, (PhotonPlayer)PhotonNetwork.player, mSideShowReqPlayer, true, true);
+				photonView.RPC("onResponseToSideShow", PhotonTargets.Others, PhotonNetwork.player, mSideShowReqPlayer, true, true);
 				mBoardNotification.setText("You Lost in Side Show");
 				forcePack();
 			}
 			else if(winner.Equals (thisPlayer))
 			{
-				photonView.RPC("onResponseToSideShow", PhotonTargets.Others, (PhotonPlayer)PhotonNetwork.player, mSideShowReqPlayer, true, false);
+				photonView.RPC("onResponseToSideShow", PhotonTargets.Others, PhotonNetwork.player, mSideShowReqPlayer, true, false);
 				mBoardNotification.setText("You Win in Side Show");
 			}
 		}
@@ -536,7 +536,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	public void onSideShowReject()
 	{
 		hideSideShowDlg();
-		photonView.RPC ("onResponseToSideShow", PhotonTargets.Others, (PhotonPlayer)PhotonNetwork.player, mSideShowReqPlayer, false, false);
+		photonView.RPC ("onResponseToSideShow", PhotonTargets.Others, PhotonNetwork.player, mSideShowReqPlayer, false, false);
 	}
 
 	public void updatePlayerStatus(string seatTag, string status)

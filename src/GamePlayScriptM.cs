@@ -531,7 +531,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
         {
             photonView.RPC("onKnowYourMaster", player, PhotonNetwork.player);
             // The UI boot amount is sent, narrowed to int, together with the pot limit as a long.
-            photonView.RPC("onSetTableProperties", player, (int)mBootAmoutUI, mPotLimit, (int)mMaxBet, mIsNoLimitTable, mIsFastTable);
+            photonView.RPC("onSetTableProperties", player, (int)mBootAmoutUI, mPotLimit, mMaxBet, mIsNoLimitTable, mIsFastTable);
         }
     }
 

@@ -131,7 +131,7 @@ public class Gamer : MonoBehaviour {
 		bool val = false;
 		Card c1 = go.GetComponent<Card> ();
 		for(int i = 0; i < mCards.Count; i++) {
-			GameObject obj = (GameObject) mCards[i];
+			GameObject obj = mCards[i];
 			Card c2 = obj.GetComponent<Card> ();
 			if (c1.suit == c2.suit && c1.rank == c2.rank) {
 				val = true;

@@ -36,11 +36,11 @@ public class Leaderboard : MonoBehaviour {
 			frndObj.transform.FindChild("chips").GetComponent<UILabel>().text = "$"+frnd.mMoney;
 
 			int onlineStatus = frnd.mOnlineStatus;
-			UISprite statusSprite = (UISprite) frndObj.transform.FindChild("status").GetComponent<UISprite>(); 
+			UISprite statusSprite = frndObj.transform.FindChild("status").GetComponent<UISprite>(); 
 			// Only status 1 counts as online and shows translucent green (alpha 177); any other
 			// value is gray.
 			if (onlineStatus == 1) {
-				statusSprite.color = new Color32 ((byte)0, (byte)255, (byte)0, (byte)177);
+				statusSprite.color = new Color32 (0, 255, 0, 177);
 			} else {
 				statusSprite.color = Color.gray;
 			}

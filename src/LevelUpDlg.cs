@@ -20,7 +20,7 @@ public class LevelUpDlg : MonoBehaviour {
 	/// The text is set before activation so the dialog first appears with the new level.
 	/// </summary>
 	public void show(int level){
-		UILabel levelLabel = (UILabel) mDialog.transform.FindChild("level_value").GetComponent<UILabel>(); 
+		UILabel levelLabel = mDialog.transform.FindChild("level_value").GetComponent<UILabel>(); 
 		levelLabel.text = "Level "+level;
 
 		mDialog.SetActive (true);

@@ -9,8 +9,8 @@ public class NotificationDlg : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		mMessageLabel = (UILabel) mDialogObj.transform.FindChild("msg").GetComponent<UILabel>(); 
-		mTitleLabel = (UILabel) mDialogObj.transform.FindChild("title").GetComponent<UILabel>(); 
+		mMessageLabel = mDialogObj.transform.FindChild("msg").GetComponent<UILabel>(); 
+		mTitleLabel = mDialogObj.transform.FindChild("title").GetComponent<UILabel>(); 
 
 	}
 	
@@ -24,8 +24,8 @@ public class NotificationDlg : MonoBehaviour {
 	/// </summary>
 	public void show(string title, string msg){
 
-		mMessageLabel = (UILabel) mDialogObj.transform.FindChild("msg").GetComponent<UILabel>(); 
-		mTitleLabel = (UILabel) mDialogObj.transform.FindChild("title").GetComponent<UILabel>(); 
+		mMessageLabel = mDialogObj.transform.FindChild("msg").GetComponent<UILabel>(); 
+		mTitleLabel = mDialogObj.transform.FindChild("title").GetComponent<UILabel>(); 
 		mMessageLabel.text = msg;
 		mTitleLabel.text = title;
 		// Text is set before activation so the dialog never appears with old content.
