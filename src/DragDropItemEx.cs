@@ -63,7 +63,7 @@ public class DragDropItemEx : Photon.MonoBehaviour
 		// Pass cards are tested against the pass collider, all others against "PlayerCollider". A
 		// non-pass card released outside it is turned back with rotate(false).
 		if(mIsPassCard)
-			{	bool check = isInsidePassCollider();
+			{	isInsidePassCollider();
 			}
 		else
 			{	bool legal	= isInsideDeckContainer();

@@ -232,8 +232,6 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
             pp.mSeat = prifilePic;
 
             pp.mAmount.text = "$" + (long)myPlayer.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_MONEY];
-
-            string photoUrl = (string)myPlayer.allProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_PIC];
         }
         else
         {
@@ -574,8 +572,6 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
                 {
                     dealtCard.transform.localScale = new Vector3(0.55f, 0.55f, 0.55f);
                     mThisPlayer.addCard(dealtCard);
-
-                    string cardStr = pp.getCardString();
                 }
                 else
                 {
@@ -748,8 +744,6 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
     void collectBootAmount(int amount)
     {
         List<PhotonPlayer> activePlayers = getActivePlayers();
-
-        string onBoardkey = Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_ON_BOARD;
 
 
         foreach (PhotonPlayer pPlayer in activePlayers)

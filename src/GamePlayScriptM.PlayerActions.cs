@@ -889,8 +889,6 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
         PlayerPosition toPlayerPos = toObj.GetComponent<PlayerPosition>();
         GameObject toGiftPos = toPlayerPos.mGiftPos;
 
-        String data = toSeatTag + ":" + giftName;
-
         Gift gift = new Gift();
         gift.giftName = giftName;
         gift.toSeatTag = toSeatTag;

@@ -218,7 +218,6 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	public void onSeatSelected(GameObject seatObj) {
 		LogDebug.Log ("onSeatSelected: " + seatObj.tag);
 		string mSelectedSeatTag = seatObj.tag;
-		string isGameStartedKey = Constants.PHOTON_CUST_PROP_KEY_IS_GAME_STARTED;
 
 		LogDebug.Log ("ONSEAT: mIsGameStarted: " + mIsGameStarted);
 		if (mIsSeated && mIsGameStarted) {

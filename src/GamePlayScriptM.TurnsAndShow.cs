@@ -48,8 +48,6 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	private void showTableProperties()
 	{
 		mIsShowingDlg = true;
-		int defaultBootAmt = 2;
-		int bootAmout = PlayerPrefs.GetInt(Constants.PREF_KEY_BOOT_AMOUNT, defaultBootAmt);
 		this.GetComponent<TableRules>().showRules(mBootAmoutUI, mPotLimit, mMaxBet, mIsNoLimitTable, mIsFastTable);
 	}
 
@@ -135,8 +133,6 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	private void showControls()
 	{
 		HOTween.To(this.mControls.transform, 0.5f, "position",mControlsShowTarget.transform.position);
-
-		int amount = mThisPlayer.getBetAmount();
 
 		if (!mThisPlayer.canIncrementBet())
 		{
@@ -564,7 +560,6 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 			{
 				LogDebug.Log ("moveBAckCards: " + cards);
 				List<GameObject> objCards = getCardsObjFromString (cards);
-				Vector3 targetPos = DeckManager.Instance.mDeckInitialPos.transform.position;
 				foreach(GameObject card in objCards)
 				{
 					card.transform.parent = DeckManager.Instance.mDeckInitialPos.transform;
@@ -719,13 +714,11 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		}
 		if (PhotonNetwork.isMasterClient)
 		{
-			PhotonPlayer winner = null;
-			winner = processOnShow (PhotonNetwork.playerList);
+			PhotonPlayer winner = processOnShow (PhotonNetwork.playerList);
 			//Need to announce winner
 			string seatTag = string.Empty;
 			if (winner != null) {
-				string winningType = (string)winner.customProperties[Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_WIN_TYPE];
-				 seatTag = (string)winner.customProperties [Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
+				seatTag = (string)winner.customProperties [Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
 			}
 			photonView.RPC ("onAnnounceWinner", PhotonTargets.All, winner, seatTag, pot);
 		}

@@ -639,7 +639,6 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
         // Move the cards back and empty the seat
         if (wasOnBoard)
         {
-            string cardStr = (string)player.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_CARDS];
             movebackCards(player);
 
             if (!string.IsNullOrEmpty(seatTag))

@@ -165,7 +165,6 @@ public class GiftDlg : MonoBehaviour {
 	}
 
 	public void showPurchaseGiftDlg(string gift, int price) {
-		string spriteName = "gifts/" + gift;
 		GameObject purchaseBg = mPurchaseGiftDlg.transform.FindChild ("bg").gameObject;
 		
 		UISprite sprite = purchaseBg.transform.FindChild ("gift").GetComponent<UISprite> ();
