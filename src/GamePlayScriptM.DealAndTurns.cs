@@ -737,7 +737,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
     void onCompleteDealCardAnim()
     {
-        playSound(0);
+        playSound(Constants.SFX_CARD_DEAL);
     }
 
 
@@ -794,7 +794,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
         chip.SetActive(false);
         NGUITools.Destroy(chip);
 
-        playSound(8);
+        playSound(Constants.SFX_CHIPS);
     }
 
     void startPlaying()

@@ -57,8 +57,8 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	}
 
 	/// <summary>
-	/// currentXp is an award code, not a total. Only 50, 100, 70, 500 and 60 add XP. Any other
-	/// value still saves and broadcasts the unchanged XP.
+	/// currentXp is an award code, not a total: one of the Constants.XP_* awards. Any other value
+	/// still saves and broadcasts the unchanged XP.
 	/// </summary>
 	public void updateXP(int currentXp) {
 		int prvsXp = 0;
@@ -72,27 +72,27 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		}
 			
 		switch (currentXp) {
-		case 50:
+		case Constants.XP_CONTINUOUS_WINS:
 			// The streak count from prefs, default 1, multiplies the base award. A streak of 3
 			// adds 150.
 			int contWinCount = PlayerPrefs.GetInt ("contWinCount", 1);
-			prvsXp = prvsXp + (contWinCount * 50);
+			prvsXp = prvsXp + (contWinCount * Constants.XP_CONTINUOUS_WINS);
 			break;
 		
-		case 100: 
-			prvsXp = prvsXp + 100;
+		case Constants.XP_DAILY_LOGIN: 
+			prvsXp = prvsXp + Constants.XP_DAILY_LOGIN;
 			break;
 
-		case 70: 
-			prvsXp = prvsXp + 70;
+		case Constants.XP_DELEAR_CHANGE: 
+			prvsXp = prvsXp + Constants.XP_DELEAR_CHANGE;
 			break;
 
-		case 500:
-			prvsXp = prvsXp + 500;
+		case Constants.XP_STORE_PURCHASE:
+			prvsXp = prvsXp + Constants.XP_STORE_PURCHASE;
 			break;
 
-		case 60: 
-			prvsXp = prvsXp + 60;
+		case Constants.XP_WATCH_VIDEO: 
+			prvsXp = prvsXp + Constants.XP_WATCH_VIDEO;
 			break;
 		}
 
@@ -147,7 +147,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	}
 
 	public void onShowLevelUpDlg(int level) {
-		playSound(5);
+		playSound(Constants.SFX_BONUS);
 		mLevelUpDlg.show (level);
 		mIsShowingDlg = true;
 	}
@@ -200,8 +200,9 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	void getInvitableFriends() {
 		LogDebug.Log ("getInvitableFriends");
 		string getInvitableFriendsUrl = Constants.URL_TEENPATTI_SERVER + "users/me/friends.json?auth_token=" + mThisPlayer.mAuthToken;
-		// Same URL as the leaderboard fetch. Only the numeric argument differs: 6 here, 8 there.
-		mWebClient.GET (getInvitableFriendsUrl, 6, gameObject);
+		// Same URL as the leaderboard fetch. Only the request code differs: WWW_REQ_GET_FRIENDS here,
+		// WWW_REQ_GET_LEADERBOARD there.
+		mWebClient.GET (getInvitableFriendsUrl, Constants.WWW_REQ_GET_FRIENDS, gameObject);
 	}
 
 	/// <summary>
@@ -284,15 +285,15 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		// Nothing is posted when no friend was picked.
 		if (fbIds.Count > 0) {
 			string inviteFriendsUrl = Constants.URL_TEENPATTI_SERVER + "users/me/notifications/jointable.json?auth_token=" + mThisPlayer.mAuthToken;
-			mWebClient.POST (inviteFriendsUrl, reqObj, 7, gameObject);
+			mWebClient.POST (inviteFriendsUrl, reqObj, Constants.WWW_REQ_JOIN_TABLE, gameObject);
 		}
 	}
 
 	public void onShowLeaderboardDlg() {
-		playSound(2);
+		playSound(Constants.SFX_BUTTON_CLICK);
 		mProgressDlg.show ("Getting Leaderboard...");
 		string getInvitableFriendsUrl = Constants.URL_TEENPATTI_SERVER + "users/me/friends.json?auth_token=" + mThisPlayer.mAuthToken;
-		mWebClient.GET (getInvitableFriendsUrl, 8, gameObject);
+		mWebClient.GET (getInvitableFriendsUrl, Constants.WWW_REQ_GET_LEADERBOARD, gameObject);
 		mSettingsPanel.hide();
 	}
 
@@ -398,7 +399,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	/// PlayReverse.
 	/// </summary>
 	void showInviteNotification(Invitation invitation) {
-		playSound (1);
+		playSound (Constants.SFX_INVITE_NOTIFICATION);
 
 		GameObject parent = mInviteNotification.transform.FindChild ("parent").gameObject;
 		

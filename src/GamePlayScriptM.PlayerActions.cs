@@ -11,7 +11,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
         LogDebug.Log("onBlindChal");
         if (mIsMyTurn)
         {
-            playSound(2); //SoundIndexBank.SOUND_BUTTON_SUBMIT
+            playSound(Constants.SFX_BUTTON_CLICK);
 
             mMaxBlinds--;
             mThisPlayer.resetIncrements();
@@ -61,7 +61,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
     {
         if (mIsMyTurn)
         {
-            playSound(2); //SoundIndexBank.SOUND_BUTTON_SUBMIT
+            playSound(Constants.SFX_BUTTON_CLICK);
 
             mIsSideShowRequested = true;
             mSideShowRequsetee = getPreviousPlayerEx();
@@ -84,7 +84,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
     {
         if (mIsMyTurn)
         {
-            playSound(2); //SoundIndexBank.SOUND_BUTTON_SUBMIT
+            playSound(Constants.SFX_BUTTON_CLICK);
 
             int betAmount = mThisPlayer.getBetAmount();
             // As in onBlindChal: the synced chips, which a raise has not touched yet.
@@ -112,7 +112,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
     public void onSee()
     {
         LogDebug.Log("onSee");
-        playSound(2); //SoundIndexBank.SOUND_BUTTON_SUBMIT
+        playSound(Constants.SFX_BUTTON_CLICK);
 
         mThisPlayer.mLastIncrement = 0;
         if (mThisPlayer.canIncrementBet())
@@ -238,7 +238,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
                 + "users/me/stats.json?auth_token=" + mThisPlayer.mAuthToken;
 
 
-        mWebClient.POST(url, dict, 4, gameObject);
+        mWebClient.POST(url, dict, Constants.WWW_REQ_UPDATE_GAME_STAT, gameObject);
     }
 
     private void postDataToServer()
@@ -255,7 +255,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
         String url = Constants.URL_TEENPATTI_SERVER
             + "users/me/stats.json?auth_token=" + mThisPlayer.mAuthToken;
 
-        mWebClient.POST(url, dict, 4, gameObject);
+        mWebClient.POST(url, dict, Constants.WWW_REQ_UPDATE_GAME_STAT, gameObject);
     }
 
     private void showPlayerDetails(string seat)
@@ -479,7 +479,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
     public void onChipsKart()
     {
-        playSound(2); //SoundIndexBank.SOUND_BUTTON_SUBMIT
+        playSound(Constants.SFX_BUTTON_CLICK);
         hideNoChipsDlg();
 
         mIsShowingDlg = true;
@@ -544,7 +544,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
         {
             PlayerPrefs.SetString(Constants.PREF_KEY_GUEST_MONEY, playerMoney + "");
         }
-        updateXP(500);
+        updateXP(Constants.XP_STORE_PURCHASE);
     }
 
     public void onIAPFailure()
@@ -569,7 +569,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
     public void onShowDealerInfo()
     {
-        playSound(2); //SoundIndexBank.SOUND_BUTTON_SUBMIT
+        playSound(Constants.SFX_BUTTON_CLICK);
         mIsShowingDlg = true;
         mDealerInfoDlg.show(mDealerName, mDealerDealCount);
     }
@@ -636,7 +636,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
                 });
 
                 //Update my xp
-                updateXP(70);
+                updateXP(Constants.XP_DELEAR_CHANGE);
             }
         }
     }
@@ -662,7 +662,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
     public void onChat()
     {
         LogDebug.Log("onChat");
-        playSound(2); //SoundIndexBank.SOUND_BUTTON_SUBMIT
+        playSound(Constants.SFX_BUTTON_CLICK);
         mIsShowingChatPanel = !mIsShowingChatPanel;
 
         bool isSeatedPlayer = (bool)PhotonNetwork.player.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_IS_SEATED];
@@ -710,7 +710,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
             if (!mChatPanel.mIsVisible)
             {
                 mChatCounter++;
-                playSound(7); //SoundIndexBank.SOUND_CHAT_MSG_INCOMING
+                playSound(Constants.SFX_CHAT);
             }
 
             mChatPanel.addText(msg, isClearInput);
@@ -920,7 +920,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
     public void onSettings()
     {
-        playSound(2); //SoundIndexBank.SOUND_BUTTON_SUBMIT
+        playSound(Constants.SFX_BUTTON_CLICK);
 
         if (mSettingsPanel.mIsVisible)
         {
@@ -934,7 +934,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
     public void onHelp()
     {
-        playSound(2); //SoundIndexBank.SOUND_BUTTON_SUBMIT
+        playSound(Constants.SFX_BUTTON_CLICK);
         mIsShowingDlg = true;
         mSettingsPanel.hide();
         mHelpDlg.SetActive(true);
@@ -948,7 +948,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
     public void onToggleSound()
     {
-        playSound(2); //SoundIndexBank.SOUND_BUTTON_SUBMIT
+        playSound(Constants.SFX_BUTTON_CLICK);
         mIsSoundEnabled = mSoundToggle.value;
         LogDebug.Log("Sound: " + mIsSoundEnabled);
         PlayerPrefs.SetInt(Constants.PREF_IS_SOUND_ENABLED, mIsSoundEnabled ? 1 : 0);
@@ -957,7 +957,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
     public void onShowTableRules()
     {
-        playSound(2); //SoundIndexBank.SOUND_BUTTON_SUBMIT
+        playSound(Constants.SFX_BUTTON_CLICK);
         showTableProperties();
     }
 

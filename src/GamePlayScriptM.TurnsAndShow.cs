@@ -26,7 +26,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	private void showPlayTimer()
 	{
 		float fillAmount = mTimerUI.GetComponent<UISprite>().fillAmount;
-		mTimerUI.GetComponent<UISprite>().fillAmount = fillAmount - (Time.deltaTime/30);
+		mTimerUI.GetComponent<UISprite>().fillAmount = fillAmount - (Time.deltaTime/MAX_GAME_PLAY_TIME);
 		if(mTimerUI.GetComponent<UISprite>().fillAmount <= 0)
 		{
 			mIsShowPlayTimer = false;
@@ -749,7 +749,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		int contWinCount = PlayerPrefs.GetInt ("contWinCount", 0);
 		if(winner.ID == PhotonNetwork.player.ID) //if this client is winner, update client about money
 		{
-			playSound(4);
+			playSound(Constants.SFX_WIN);
 			long playerMoney = mThisPlayer.getPlayerMoney() + winAmount;
 			mThisPlayer.mMoney = playerMoney;
 			
@@ -757,12 +757,12 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 			mMyWinAnimator.SetActive(true);
 			PlayerPrefs.SetInt("contWinCount", contWinCount +1);
 			if (contWinCount > 1) {
-				updateXP(50);
+				updateXP(Constants.XP_CONTINUOUS_WINS);
 			}
 		}
 		else //else, the client is loser, play sound.
 		{
-			playSound(6);
+			playSound(Constants.SFX_LOSE);
 			GameObject seat = GameObject.FindGameObjectWithTag(winnerSeat);
 			PlayerPosition playerPos = seat.GetComponent<PlayerPosition>();
 			mMyWinAnimator.SetActive(false);
@@ -792,7 +792,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		LogDebug.Log ("onPack");
 		if (mIsMyTurn == true)
 		{
-			playSound(3);
+			playSound(Constants.SFX_PACK);
 			updateCustomProperties (Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_PACKED, true, PhotonNetwork.player);
 			string seatTag = (string)PhotonNetwork.player.customProperties [Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
 			photonView.RPC ("onUpdatePlayerPlayStatus", PhotonTargets.All, PhotonNetwork.player, seatTag, "PACKED");
@@ -826,7 +826,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	public void onIncrementBet()
 	{
 		LogDebug.Log ("onIncrementBet: " + mIsMyTurn);
-		playSound(2);
+		playSound(Constants.SFX_BUTTON_CLICK);
 		if(mIsMyTurn == true && mThisPlayer.canIncrementBet() == true)
 		{
 			mThisPlayer.incrementBet();
@@ -857,7 +857,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		LogDebug.Log("onDecrementBet");
 		if(mIsMyTurn == true && mThisPlayer.hasIncrementedBet() == true)
 		{
-			playSound(2);
+			playSound(Constants.SFX_BUTTON_CLICK);
 			mThisPlayer.decrementBet();
 			
 			int amount = mThisPlayer.getBetAmount();

@@ -299,7 +299,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             LogDebug.Log("onBackPressed......");
-            playSound(2);
+            playSound(Constants.SFX_BUTTON_CLICK);
             if (PhotonNetwork.inRoom)
             {
                 onBackPressed();

@@ -158,7 +158,7 @@ public class ThemeManager: MonoBehaviour {
 	void UpdateNextCardBackTheme()
 	{
 		misCardBackThemeId++;
-		if(misCardBackThemeId > 7)
+		if(misCardBackThemeId > Constants.NO_OF_CARD_BACK_THEMES)
 		{
 			misCardBackThemeId = 1;	
 		}
@@ -201,7 +201,7 @@ public class ThemeManager: MonoBehaviour {
 	void UpdateNextBackGroundTheme()
 	{
 		misBackGroundThemeId++;
-		if(misBackGroundThemeId > 5)
+		if(misBackGroundThemeId > Constants.NO_OF_BACKGROUND_THEMES)
 		{
 			misBackGroundThemeId = 1;	
 		}

@@ -160,28 +160,29 @@ class WebClient : MonoBehaviour {
 		GameObject requestor = mRequestor;
 	    // Wait for download to complete
 	    yield return www;
-	    // A null error means success. On error, only codes 1 and 6 notify the requestor.
+	    // A null error means success. On error, only the login and friends requests notify the
+	    // requestor.
 	    if (www.error == null)
 		{
 			Debug.Log("WWW Ok!: " + www.text);
 			switch(reqCode)
 			{
-				case 1:
+				case Constants.WWW_REQ_LOGIN:
 					Debug.Log("REQ_CODE: WWW_REQ_LOGIN");
 					requestor.SendMessage(Constants.WWW_RESP_MSG_LOGIN, www.text, SendMessageOptions.DontRequireReceiver);
 					break;
-				case 3:
+				case Constants.WWW_REQ_REG_DEVICE:
 					requestor.SendMessage(Constants.WWW_RESP_MSG_DEV_REG, www.text, SendMessageOptions.DontRequireReceiver);
 					break;
-				case 6:
+				case Constants.WWW_REQ_GET_FRIENDS:
 					requestor.SendMessage(Constants.WWW_RESP_MSG_GET_FRIENDS_SUCCESS, www.text, SendMessageOptions.DontRequireReceiver);
 					break;
-				case 8:
+				case Constants.WWW_REQ_GET_LEADERBOARD:
 					requestor.SendMessage(Constants.WWW_RESP_MSG_GET_LEADERBOARD_SUCCESS, www.text, SendMessageOptions.DontRequireReceiver);
 					break;
-				case 2:
+				case Constants.WWW_REQ_GET_USER:
 					break;
-				case 4:
+				case Constants.WWW_REQ_UPDATE_GAME_STAT:
 					break;
 			}
 		}
@@ -190,15 +191,15 @@ class WebClient : MonoBehaviour {
 			Debug.Log("WWW Error: " + www.error);
 			switch(reqCode)
 			{
-				case 1:
+				case Constants.WWW_REQ_LOGIN:
 					Debug.Log("REQ_CODE: WWW_REQ_LOGIN");
 					requestor.SendMessage(Constants.WWW_RESP_MSG_LOGIN_FAILURE, www.text, SendMessageOptions.DontRequireReceiver);
 					break;
-				case 3:
+				case Constants.WWW_REQ_REG_DEVICE:
 					break;
-				case 2:
+				case Constants.WWW_REQ_GET_USER:
 					break;
-				case 6:
+				case Constants.WWW_REQ_GET_FRIENDS:
 					requestor.SendMessage(Constants.WWW_RESP_MSG_GET_FRIENDS_FAILURE, www.text, SendMessageOptions.DontRequireReceiver);
 					break;
 			}
