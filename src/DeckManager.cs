@@ -138,9 +138,9 @@ public class DeckManager : MonoBehaviour
 				// becomes the new deck order.
 				while (mCardsDeck.Count > 0)
 					{
-							int cardCount			= UnityEngine.Random.Range(0, mCardsDeck.Count);
-							NewCardDeck.Add( mCardsDeck[cardCount]);
-							mCardsDeck.RemoveAt(cardCount);									// get a random card from the deck to get the random outcome
+							int cardIndex			= UnityEngine.Random.Range(0, mCardsDeck.Count);
+							NewCardDeck.Add( mCardsDeck[cardIndex]);
+							mCardsDeck.RemoveAt(cardIndex);									// get a random card from the deck to get the random outcome
 					}
 				
 				mCardsDeck.Clear();
@@ -156,9 +156,9 @@ public class DeckManager : MonoBehaviour
 		{		List<GameObject> NewCardDeck 			= new List<GameObject>();				// Sharing the same Deck Model for the Client and the Server 
 				while (cards.Count > 0)
 						{
-								int cardCount		= UnityEngine.Random.Range(0, cards.Count);
-								NewCardDeck.Add(cards[cardCount]);
-								cards.RemoveAt(cardCount);								// get a random card from the deck to get the random outcome
+								int cardIndex		= UnityEngine.Random.Range(0, cards.Count);
+								NewCardDeck.Add(cards[cardIndex]);
+								cards.RemoveAt(cardIndex);								// get a random card from the deck to get the random outcome
 						}
 		
 				return NewCardDeck;														// Return the Deck Model..

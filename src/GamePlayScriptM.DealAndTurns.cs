@@ -208,15 +208,15 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
 
         List<Vector3> seatPos = new List<Vector3>();
-        List<Vector3> prifilePicPos = new List<Vector3>();
-        List<CardsPosition> cardsPostion = new List<CardsPosition>();
+        List<Vector3> profilePicPos = new List<Vector3>();
+        List<CardsPosition> cardsPosition = new List<CardsPosition>();
         List<Vector3> chipSrcPos = new List<Vector3>();
         List<Vector3> moneyPos = new List<Vector3>();
         List<Vector3> animPos = new List<Vector3>(); 
         List<Vector3> timerPos = new List<Vector3>();
-        List<Vector3> giftos = new List<Vector3>();
-        List<Vector3> giftTapos = new List<Vector3>();
-        List<Vector3> inviteTapos = new List<Vector3>();
+        List<Vector3> giftPos = new List<Vector3>();
+        List<Vector3> giftTapPos = new List<Vector3>();
+        List<Vector3> inviteTapPos = new List<Vector3>();
        
         if (selectedSeatNum == seatNumberToMove)
         {
@@ -225,11 +225,11 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
             string actualSeatTag = (string)myPlayer.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
             GameObject actualseat = GameObject.FindGameObjectWithTag(actualSeatTag);
 
-            GameObject prifilePic = actualseat.transform.FindChild("Seat").transform.FindChild("Avatar").gameObject;
+            GameObject profilePic = actualseat.transform.FindChild("Seat").transform.FindChild("Avatar").gameObject;
             GameObject moneyLabel = actualseat.transform.FindChild("Amount").gameObject;
             PlayerPosition pp = actualseat.GetComponent<PlayerPosition>();
             pp.mAmount = moneyLabel.GetComponent<UILabel>();
-            pp.mSeat = prifilePic;
+            pp.mSeat = profilePic;
 
             pp.mAmount.text = "$" + (long)myPlayer.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_MONEY];
         }
@@ -245,7 +245,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
                     {
                         newIndex = Mathf.Abs( NUM_OF_SEATS - newIndex);
                     }
-                    swapSeats(newIndex, seatPos, prifilePicPos ,cardsPostion,moneyPos,chipSrcPos , animPos , timerPos ,giftos ,giftTapos ,inviteTapos );
+                    swapSeats(newIndex, seatPos, profilePicPos ,cardsPosition,moneyPos,chipSrcPos , animPos , timerPos ,giftPos ,giftTapPos ,inviteTapPos );
                 }
             }
             else if (selectedSeatNum > seatNumberToMove)
@@ -258,7 +258,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
                     {
                         newIndex = Mathf.Abs( NUM_OF_SEATS + newIndex);
                     }
-                    swapSeats(newIndex, seatPos, prifilePicPos, cardsPostion, moneyPos, chipSrcPos, animPos, timerPos, giftos, giftTapos, inviteTapos);
+                    swapSeats(newIndex, seatPos, profilePicPos, cardsPosition, moneyPos, chipSrcPos, animPos, timerPos, giftPos, giftTapPos, inviteTapPos);
                 }
             }
 
@@ -268,8 +268,8 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
             {
                 mSeats[i].transform.position = seatPos[i];
 
-                GameObject prifilePic = mSeats[i].transform.FindChild("Seat").transform.FindChild("Avatar").gameObject;
-                prifilePic.transform.position = prifilePicPos[i];
+                GameObject profilePic = mSeats[i].transform.FindChild("Seat").transform.FindChild("Avatar").gameObject;
+                profilePic.transform.position = profilePicPos[i];
             
                 GameObject moneyLabel = mSeats[i].transform.FindChild("Amount").gameObject;
                 moneyLabel.transform.position = moneyPos[i];
@@ -278,11 +278,11 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
                 animWin.transform.position = animPos[i];
 
                 GameObject gift = mSeats[i].transform.FindChild("gift").gameObject;
-                gift.transform.position = giftos[i];
+                gift.transform.position = giftPos[i];
                 GameObject gifttap = mSeats[i].transform.FindChild("giftTap").gameObject;
-                gifttap.transform.position = giftTapos[i];
+                gifttap.transform.position = giftTapPos[i];
                 GameObject invite = mSeats[i].transform.FindChild("inviteFriends").gameObject;
-                invite.transform.position = inviteTapos[i];
+                invite.transform.position = inviteTapPos[i];
 
 
                 if (i == seatIndex)
@@ -293,7 +293,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
                 GameObject chipSrc = mSeats[i].transform.FindChild("Chip_Src").gameObject;
                 chipSrc.transform.position = chipSrcPos[i];
 
-                CardsPosition cp = cardsPostion[i];
+                CardsPosition cp = cardsPosition[i];
 
                 GameObject card1 = mSeats[i].transform.FindChild("Cards").transform.FindChild("card1").gameObject;
                 GameObject card2 = mSeats[i].transform.FindChild("Cards").transform.FindChild("card2").gameObject;
@@ -358,8 +358,8 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
     }
 
-    void swapSeats(int newIndex , List<Vector3> postions, List<Vector3> avatarPos, List<CardsPosition> cardPostions, List<Vector3> moneyPos, List<Vector3> chipPos, List<Vector3> animPos
-        , List<Vector3> timermPos, List<Vector3> giftPos, List<Vector3> giftTapPos,
+    void swapSeats(int newIndex , List<Vector3> positions, List<Vector3> avatarPos, List<CardsPosition> cardPositions, List<Vector3> moneyPos, List<Vector3> chipPos, List<Vector3> animPos
+        , List<Vector3> timerPos, List<Vector3> giftPos, List<Vector3> giftTapPos,
           List<Vector3> inviteTapPos)
     {
         //store the position of the new seat which will be replaced
@@ -399,9 +399,9 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
         newCp.copyPosition(newCard2);
         newCp.copyPosition(newCard3);
 
-        cardPostions.Add(newCp);
+        cardPositions.Add(newCp);
 
-        postions.Add(newpos);
+        positions.Add(newpos);
         avatarPos.Add(avpos);
         moneyPos.Add(moneyPosn);
         chipPos.Add(cPos);
@@ -415,9 +415,9 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
     }
     int getSeatIndex(string seatTag)
     {
-        int seatim = int.Parse(seatTag.Replace("p", string.Empty));
-        seatim = seatim - 1;
-        return seatim;
+        int seatIndex = int.Parse(seatTag.Replace("p", string.Empty));
+        seatIndex = seatIndex - 1;
+        return seatIndex;
 
     }
     void startGame()
@@ -443,9 +443,9 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
                 PhotonPlayer pPlayer = activePlayers[i];
                 long money = (long)pPlayer.customProperties[moneyKey];
 
-                LogDebug.Log(" money: " + money + " boot: " + mBootAmout);
+                LogDebug.Log(" money: " + money + " boot: " + mBootAmount);
 
-                if (money < mBootAmout)
+                if (money < mBootAmount)
                 {
                     updateCustomProperties(Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_PACKED, true, pPlayer);
                     photonView.RPC("onNotofication", pPlayer, "You do not have enough money to play game");
@@ -705,8 +705,8 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
         {
             List<PhotonPlayer> activePlayers = getActivePlayers();
 
-            int initalAmount = (int)mBootAmout;
-            mBootAmout = initalAmount * activePlayers.Count;
+            int initialAmount = (int)mBootAmount;
+            mBootAmount = initialAmount * activePlayers.Count;
 
             yield return new WaitForSeconds(1);
 
@@ -714,11 +714,11 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
             yield return new WaitForSeconds(1);
 
-            photonView.RPC("onCollectBootAmount", PhotonTargets.All, (int)mBootAmout, initalAmount);
+            photonView.RPC("onCollectBootAmount", PhotonTargets.All, (int)mBootAmount, initialAmount);
 
             yield return new WaitForSeconds(1);
 
-            photonView.RPC("onDisplayBetOnBoard", PhotonTargets.All, (int)mBootAmout);
+            photonView.RPC("onDisplayBetOnBoard", PhotonTargets.All, (int)mBootAmount);
 
 
             foreach (PhotonPlayer pPlayer in activePlayers)
@@ -766,24 +766,24 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
             GameObject chipSrc = pp.mBetChipsSrc;
           
 
-            GameObject spanwnedChipPrefab = NGUITools.AddChild(chipSrc, mChipPrefab);
+            GameObject spawnedChip = NGUITools.AddChild(chipSrc, mChipPrefab);
 
-            GameObject lable = spanwnedChipPrefab.transform.FindChild("Label_Amount").gameObject;
+            GameObject label = spawnedChip.transform.FindChild("Label_Amount").gameObject;
 
-            lable.GetComponent<UILabel>().text = amount.ToString();
+            label.GetComponent<UILabel>().text = amount.ToString();
 
             if (animateToDest)
             {
                
-                HOTween.To(spanwnedChipPrefab.transform, 0.6f,
+                HOTween.To(spawnedChip.transform, 0.6f,
                     new TweenParms().Prop("position", mChipDest.transform.position)
                                  .Ease(EaseType.Linear)
                                  .Loops(1)
-                                 .OnComplete(this.gameObject, "onHideSpawnnedChip", spanwnedChipPrefab, SendMessageOptions.DontRequireReceiver)
+                                 .OnComplete(this.gameObject, "onHideSpawnnedChip", spawnedChip, SendMessageOptions.DontRequireReceiver)
                    );
             }
 
-            mSpawnedChips.Add(spanwnedChipPrefab);
+            mSpawnedChips.Add(spawnedChip);
 
 
         }
@@ -918,8 +918,8 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
             dealtCard.SetActive(false);
 
-            Vector3 dellPos = DeckManager.Instance.mDeckInitialPos.transform.position;
-            dealtCard.transform.position = dellPos;
+            Vector3 deckPos = DeckManager.Instance.mDeckInitialPos.transform.position;
+            dealtCard.transform.position = deckPos;
 
 
         }
@@ -940,7 +940,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
         LogDebug.Log("mMaxBlinds: " + mMaxBlinds);
         if (activePlayers >= 2)
         {
-            long mMoney = mThisPlayer.getPlayerMoney();
+            long money = mThisPlayer.getPlayerMoney();
 
             if (mThisPlayer.isPlayingBlind() && mMaxBlinds == 0)
             {
@@ -950,14 +950,14 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
             if (mThisPlayer.isPlayingBlind())
             {
                 //chaal
-                if (mMoney < mBlindStake * 2)
+                if (money < mBlindStake * 2)
                 {
                     mBoardNotification.setText("You do not have enough money to play Chaal!");
                     mSeeCardsButton.SetActive(false);
                 }
 
                 //blind
-                if (mMoney >= mBlindStake)
+                if (money >= mBlindStake)
                 {
                     mThisPlayer.setCurrentStake(mBlindStake);
                 }
@@ -969,7 +969,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
             }
             else
             {
-                if (mMoney >= mSeenStake)
+                if (money >= mSeenStake)
                 {
                     mThisPlayer.setCurrentStake(mSeenStake);
                 }
@@ -992,7 +992,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
             {
                 PhotonPlayer winner = onBoardPlayers[0];
                 string seatTag = (string)winner.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
-                photonView.RPC("onAnnounceWinner", PhotonTargets.All, winner, seatTag, mBootAmout);
+                photonView.RPC("onAnnounceWinner", PhotonTargets.All, winner, seatTag, mBootAmount);
                 mTimerUI.SetActive(false);
             }
         }

@@ -9,7 +9,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	/// Hides the invite icon on every occupied seat among the five tags p1 to p5. Guests never
 	/// reach this, so their icons stay as they are.
 	/// </summary>
-	void hideInviteFriendIcon(string seatTg) {
+	void hideInviteFriendIcon(string seatTag) {
 		if(!mIsGuest) {
 			List<PhotonPlayer> mSeatedPlayers = getSeatedPlayers();
 			
@@ -171,7 +171,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		JSONObject jsonObject = new JSONObject ();
 		jsonObject.AddField ("roomName", PhotonNetwork.room.name);
 		jsonObject.AddField ("host", mThisPlayer.mName);
-		jsonObject.AddField ("bootValue", mBootAmout);
+		jsonObject.AddField ("bootValue", mBootAmount);
 		jsonObject.AddField ("profilePic", mThisPlayer.mProfilePicUrl);
 		string jsonMessage = jsonObject.ToString ();
 		filters.Add ("app_users");
@@ -264,7 +264,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		messageObj.AddField ("roomName", PhotonNetwork.room.name);
 		messageObj.AddField ("host", mThisPlayer.mName);
 		messageObj.AddField ("type", "invite");
-		messageObj.AddField ("bootValue", mBootAmout);
+		messageObj.AddField ("bootValue", mBootAmount);
 		messageObj.AddField ("profilePic", mThisPlayer.mProfilePicUrl);
 
 		// fields for push notifications

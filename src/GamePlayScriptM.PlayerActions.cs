@@ -64,11 +64,11 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
             playSound(Constants.SFX_BUTTON_CLICK);
 
             mIsSideShowRequested = true;
-            mSideShowRequsetee = getPreviousPlayerEx();
+            mSideShowRequestee = getPreviousPlayerEx();
             hideControls();
             photonView.RPC("onRequestSideShow", PhotonTargets.All, new object[] {
 
-                mSideShowRequsetee,
+                mSideShowRequestee,
                 PhotonNetwork.player
             });
         }
@@ -80,7 +80,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
         onShow(false);
     }
 
-    private void onShow(bool isPotLimitExceded)
+    private void onShow(bool isPotLimitExceeded)
     {
         if (mIsMyTurn)
         {
@@ -104,7 +104,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
 
                 PhotonNetwork.player,
                 betAmount,
-                isPotLimitExceded
+                isPotLimitExceeded
             });
         }
     }

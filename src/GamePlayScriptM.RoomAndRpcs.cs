@@ -323,15 +323,15 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Master only. seatTag is the seat object's tag; mOccupaidSeats holds the player tags it maps
+	/// Master only. seatTag is the seat object's tag; mOccupiedSeats holds the player tags it maps
 	/// to. A free seat is taken at once, so a second request for it is refused.
 	/// </summary>
 	private bool isSeatAvailable(string seatTag){
 		string playerTag = mSeatToTagMap [seatTag];
-		if (mOccupaidSeats.Contains (playerTag)) {
+		if (mOccupiedSeats.Contains (playerTag)) {
 			return false;
 		}
-		mOccupaidSeats.Add (playerTag);
+		mOccupiedSeats.Add (playerTag);
 		return true;
 	}
 
@@ -362,8 +362,8 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		hideInviteFriendIcon (seatTag);
 
 		if (PhotonNetwork.isMasterClient) {
-			if (!mOccupaidSeats.Contains (seatTag)) {
-				mOccupaidSeats.Add (seatTag);
+			if (!mOccupiedSeats.Contains (seatTag)) {
+				mOccupiedSeats.Add (seatTag);
 			}
 
 			// The countdown sets the master's game-started flag at once, so it runs only once.
@@ -422,12 +422,12 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	}
 
 	[PunRPC]
-	private void onUpdateTimeGameStartTimer(int remaingTime, string prefix){
-		mBoardNotification.setText (prefix + "Game starts in " + remaingTime);
+	private void onUpdateTimeGameStartTimer(int remainingTime, string prefix){
+		mBoardNotification.setText (prefix + "Game starts in " + remainingTime);
 	}
 
 	[PunRPC]
-	private void onUpdateTimeNewGameStartTimer(int remaingTime, string text){
+	private void onUpdateTimeNewGameStartTimer(int remainingTime, string text){
 		mBoardNotification.setText (text);
 	}
 
@@ -455,15 +455,15 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 
 	[PunRPC]
 	private void onSetTableProperties(int bootAmount, long potLimit, int maxBet, bool isNoLimitTable, bool isFastTable) {
-		mBootAmout = bootAmount;
-		mBootAmoutUI = bootAmount;
+		mBootAmount = bootAmount;
+		mBootAmountUI = bootAmount;
 		mPotLimit = potLimit;
 		mMaxBet = maxBet;
 		mIsNoLimitTable = isNoLimitTable;
 		mIsFastTable = isFastTable;
 
 		mMaxBlinds = 4;
-		mBlindStake = (int)mBootAmout;
+		mBlindStake = (int)mBootAmount;
 		mSeenStake = mBlindStake * 2;
 
 		showTableProperties ();
@@ -476,7 +476,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 
 	[PunRPC]
 	private void onSetTurn(PhotonPlayer currentPlayer, PhotonPlayer previousPlayer){
-        if (mBootAmout >= mPotLimit)
+        if (mBootAmount >= mPotLimit)
         {
             onShow(true);
         }
@@ -559,7 +559,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 
 		if (!isActive) {
 			LogDebug.Log ("onCollectionBootAmount: isActive: " + isActive);
-			mBootAmout = sumBootAmount;
+			mBootAmount = sumBootAmount;
 			mBoardNotification.setText ("Collecting Boot Amount of $" + individualAmount);
 			mThisPlayer.setPlayerMoney (mThisPlayer.getPlayerMoney () - individualAmount);
 			updateCustomProperties (Constants.PHOTON_CUST_PROP_KEY_PLAYER_MONEY, mThisPlayer.getPlayerMoney (), PhotonNetwork.player);
@@ -674,8 +674,8 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		updateCustomProperties (Constants.PHOTON_CUST_PROP_KEY_PLAYER_CARDS, string.Empty, PhotonNetwork.player);
 		updateCustomProperties (Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_WIN_TYPE, string.Empty, PhotonNetwork.player);
 
-		mBootAmout = mBootAmoutUI;
-		mBlindStake = (int)mBootAmoutUI;
+		mBootAmount = mBootAmountUI;
+		mBlindStake = (int)mBootAmountUI;
 		mSeenStake = mBlindStake * 2;
 		mMaxBlinds = 4;
 		mIsGameStarted = false;

@@ -48,7 +48,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 	private void showTableProperties()
 	{
 		mIsShowingDlg = true;
-		this.GetComponent<TableRules>().showRules(mBootAmoutUI, mPotLimit, mMaxBet, mIsNoLimitTable, mIsFastTable);
+		this.GetComponent<TableRules>().showRules(mBootAmountUI, mPotLimit, mMaxBet, mIsNoLimitTable, mIsFastTable);
 	}
 
 	public void hideTableRulesDlg()
@@ -110,8 +110,8 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		GameObject betAmount = mBetDisplay.transform.FindChild ("parent").transform.FindChild ("Amount").gameObject;
 		if (isUpdate == true)
 		{
-			mBootAmout += inBootAmount;
-			betAmount.GetComponent<UILabel> ().text = mBootAmout.ToString ();
+			mBootAmount += inBootAmount;
+			betAmount.GetComponent<UILabel> ().text = mBootAmount.ToString ();
 		}
 		else
 		{
@@ -336,7 +336,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 			{	
 				LogDebug.Log ("======Comparing Conditions =======");
 				winner = activePlayers[highTypeIndex];
-				updateCustomProperties (Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_WIN_TYPE, getHandTyepStr(handList[highTypeIndex]),winner);
+				updateCustomProperties (Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_WIN_TYPE, getHandTypeStr(handList[highTypeIndex]),winner);
 			}
 			else
 			{
@@ -414,7 +414,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		return index;
 	}
 
-	private string getHandTyepStr(Constants.HandType type)
+	private string getHandTypeStr(Constants.HandType type)
 	{
 		string str = "none";
 
@@ -646,7 +646,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 				mTimerUI.SetActive(false);
 				PhotonPlayer winner = getActivePlayers()[0];
 				string seatTagWinner = (string)winner.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
-				photonView.RPC ("onAnnounceWinner", PhotonTargets.All, winner, seatTagWinner, mBootAmout);
+				photonView.RPC ("onAnnounceWinner", PhotonTargets.All, winner, seatTagWinner, mBootAmount);
 			}
 			else
 			{
@@ -658,7 +658,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 			LogDebug.Log ("No response for side-show req.");
 			mIsSideShowRequested = false;
 			string reqPlayer = PhotonNetwork.player.name;
-			string reqteePlayer = mSideShowRequsetee.name;
+			string reqteePlayer = mSideShowRequestee.name;
 			string reqMessage = "Side show request denied!";
 			photonView.RPC("onNotofication", PhotonTargets.Others, "Side show request denied for " + reqPlayer + " from " + reqteePlayer);
 			this.showSideShowRejectedDlg(reqMessage);
@@ -684,7 +684,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 				mTimerUI.SetActive(false);
 				PhotonPlayer winner = getActivePlayers()[0];
 				string seatTagWinner = (string)winner.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
-				photonView.RPC ("onAnnounceWinner", PhotonTargets.All, winner, seatTagWinner, mBootAmout);
+				photonView.RPC ("onAnnounceWinner", PhotonTargets.All, winner, seatTagWinner, mBootAmount);
 			}
 			else
 			{
@@ -705,9 +705,9 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		mIsShowPlayTimer = false;
 		mTimerUI.SetActive(false);
 		mSeeCardsButton.SetActive (false);
-		long pot = mBootAmout;
+		long pot = mBootAmount;
 		if(isPotLimitExceeded == false){		
-			pot = mBootAmout + betAmount;
+			pot = mBootAmount + betAmount;
 			string boardTag = (string)player.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
 			spawnBetChip(boardTag, betAmount, true);
 			displayBetOnBoard((betAmount), true);
@@ -814,7 +814,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 				string seatTagWinner = (string)winner.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
 
 				updateCustomProperties(Constants.PHOTON_CUST_PROP_KEY_IS_PLAYER_WIN_TYPE, string.Empty, winner);
-				photonView.RPC ("onAnnounceWinner", PhotonTargets.All, winner, seatTagWinner, mBootAmout);
+				photonView.RPC ("onAnnounceWinner", PhotonTargets.All, winner, seatTagWinner, mBootAmount);
 			}
 			else
 			{

@@ -65,8 +65,8 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 
     private LabelEx mBoardNotification;
 
-    private long mBootAmout;
-    private long mBootAmoutUI;
+    private long mBootAmount;
+    private long mBootAmountUI;
     private long mPotLimit;
     private float mPlayerTimer;
     private int mMaxBet;
@@ -127,7 +127,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
         {"p5", Constants.SEAT_DEALER_TOP_LEFT}
     };
 
-    private List<string> mOccupaidSeats = new List<string>();
+    private List<string> mOccupiedSeats = new List<string>();
     private List<GameObject> mSpawnedChips = new List<GameObject>();
 
 	private List<GameObject> mSpawnedGifts = new List<GameObject>();
@@ -156,7 +156,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 
     private PhotonPlayer mCurrentPlayer;
     private PhotonPlayer mSideShowReqPlayer;
-    private PhotonPlayer mSideShowRequsetee;
+    private PhotonPlayer mSideShowRequestee;
 
     private PhotonPlayer mPreviousPlayer;
 
@@ -258,19 +258,19 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
         p2.mName = "g2";
         p2.setCards(getCardsObjFromString(p2Str));
 
-        List<Gamer> lstGmers = new List<Gamer>();
-        lstGmers.Add(p1);
-        lstGmers.Add(p2);
+        List<Gamer> lstGamers = new List<Gamer>();
+        lstGamers.Add(p1);
+        lstGamers.Add(p2);
 
         TeenPatti teenPatti = new TeenPatti();
-        Gamer winner = teenPatti.getHighestCardGamer(lstGmers);
+        Gamer winner = teenPatti.getHighestCardGamer(lstGamers);
         LogDebug.Log("Winner: " + winner.mName);
     }
 
     private void loadTableProperties()
     {
-        mBootAmout = PlayerPrefs.GetInt(Constants.PREF_KEY_BOOT_AMOUNT, 2);
-        mBootAmoutUI = mBootAmout;
+        mBootAmount = PlayerPrefs.GetInt(Constants.PREF_KEY_BOOT_AMOUNT, 2);
+        mBootAmountUI = mBootAmount;
 
         // The pot limit is stored as a string and parsed to long, so it can exceed int range. A
         // non-numeric value makes long.Parse throw.
@@ -284,7 +284,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 
         // The blind stake equals the boot and the seen stake doubles it. For example, a boot of 2
         // gives blind 2 and seen 4.
-        mBlindStake = (int)mBootAmout;
+        mBlindStake = (int)mBootAmount;
         mSeenStake = mBlindStake*2;
     }
 
@@ -531,7 +531,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
         {
             photonView.RPC("onKnowYourMaster", player, PhotonNetwork.player);
             // The UI boot amount is sent, narrowed to int, together with the pot limit as a long.
-            photonView.RPC("onSetTableProperties", player, (int)mBootAmoutUI, mPotLimit, mMaxBet, mIsNoLimitTable, mIsFastTable);
+            photonView.RPC("onSetTableProperties", player, (int)mBootAmountUI, mPotLimit, mMaxBet, mIsNoLimitTable, mIsFastTable);
         }
     }
 
@@ -592,7 +592,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
             }
         }
 
-        // Only the master keeps mOccupaidSeats. OnMasterClientSwitched rebuilds it on whichever
+        // Only the master keeps mOccupiedSeats. OnMasterClientSwitched rebuilds it on whichever
         // client takes over.
         if (PhotonNetwork.isMasterClient)
         {
@@ -601,9 +601,9 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
             if (player.customProperties.ContainsKey(key))
             {
                 string seat = (string)player.customProperties[key];
-                if (mOccupaidSeats.Contains(seat))
+                if (mOccupiedSeats.Contains(seat))
                 {
-                    mOccupaidSeats.Remove(seat);
+                    mOccupiedSeats.Remove(seat);
                 }
             }
         }
@@ -622,7 +622,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 
             if (PhotonNetwork.isMasterClient)
             {
-                photonView.RPC("onAnnounceWinner", PhotonTargets.All, winner, sTag, mBootAmout);
+                photonView.RPC("onAnnounceWinner", PhotonTargets.All, winner, sTag, mBootAmount);
             }
 
             mTimerUI.SetActive(false);
@@ -693,15 +693,15 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
             mBoardNotification.setText("Waiting...");
         }
 
-        PhotonPlayer[] arrPlyaers = PhotonNetwork.playerList;
+        PhotonPlayer[] arrPlayers = PhotonNetwork.playerList;
         // NOW Start new game according to the number of players onBoard
-        if (getActivePlayersCount() == 0 && arrPlyaers.Length >= 2)
+        if (getActivePlayersCount() == 0 && arrPlayers.Length >= 2)
         {
             int onBoardCount = 0;
             // Players without a seat tag are skipped, so every seated player is counted.
-            for (int ctr = 0; ctr < arrPlyaers.Length; ctr++)
+            for (int ctr = 0; ctr < arrPlayers.Length; ctr++)
             {
-                PhotonPlayer pPlayer = arrPlyaers[ctr];
+                PhotonPlayer pPlayer = arrPlayers[ctr];
                 string seat = (string)pPlayer.customProperties[Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG];
                 if (string.IsNullOrEmpty(seat))
                 {
@@ -730,14 +730,14 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
         if (PhotonNetwork.isMasterClient)
         {
             // add seated player info
-            mOccupaidSeats.Clear();
+            mOccupiedSeats.Clear();
             foreach (PhotonPlayer player in arrPlayers)
             {
                 string key = Constants.PHOTON_CUST_PROP_KEY_PLAYER_SEAT_TAG;
                 if (player.customProperties.ContainsKey(key))
                 {
                     string seatTag = (string)player.customProperties[key];
-                    mOccupaidSeats.Add(seatTag);
+                    mOccupiedSeats.Add(seatTag);
                 }
             }
         }

@@ -133,7 +133,7 @@ public class NWTest : Photon.MonoBehaviour {
 		PhotonNetwork.LeaveLobby ();
 	}
 
-	void instatiatePlayer(Vector3 pos){
+	void instantiatePlayer(Vector3 pos){
 		
 		// Spawned at the origin; positionPlayer moves it one frame later.
 		myNwObj = PhotonNetwork.Instantiate ("Card", Vector3.zero, Quaternion.identity, 0);
@@ -156,7 +156,7 @@ public class NWTest : Photon.MonoBehaviour {
 		Debug.Log ("position: "+pos.ToString());
 
 		if (canJoinGame) {
-			instatiatePlayer(pos);
+			instantiatePlayer(pos);
 		} else {
 			leaveRoom();
 			Application.LoadLevel("TitleScene");
