@@ -43,7 +43,7 @@ public class Constants {
     public const string CREDITS_PREFS_KEY = "credits";
     public const string DAILY_CREDITS_KEY = "dailyCredits";
     public const string LAST_PLAYED_DATE_KEY = "lastPlayedDate";
-    public const string LAST_BOSNUS_CREDITS_KEY = "lastBonus";
+    public const string LAST_BONUS_CREDITS_KEY = "lastBonus";
 
     //XP
     public const int XP_CONTINUOUS_WINS = 50;
@@ -53,7 +53,7 @@ public class Constants {
     /// </summary>
     public const int XP_STORE_PURCHASE  = 500;
     public const int XP_WATCH_VIDEO = 60;
-    public const int XP_DELEAR_CHANGE   = 70;
+    public const int XP_DEALER_CHANGE   = 70;
     public const int XP_DAILY_LOGIN     = 100;
     public const string PREF_KEY_XP     = "xp";
     public const string PREFS_CONTINUOUS_WIN_COUNTER = "contWinCount";

@@ -83,8 +83,8 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 			prvsXp = prvsXp + Constants.XP_DAILY_LOGIN;
 			break;
 
-		case Constants.XP_DELEAR_CHANGE: 
-			prvsXp = prvsXp + Constants.XP_DELEAR_CHANGE;
+		case Constants.XP_DEALER_CHANGE: 
+			prvsXp = prvsXp + Constants.XP_DEALER_CHANGE;
 			break;
 
 		case Constants.XP_STORE_PURCHASE:

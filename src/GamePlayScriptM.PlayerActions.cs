@@ -636,7 +636,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour
                 });
 
                 //Update my xp
-                updateXP(Constants.XP_DELEAR_CHANGE);
+                updateXP(Constants.XP_DEALER_CHANGE);
             }
         }
     }

@@ -196,7 +196,7 @@ public partial class GamePlayScriptM : Photon.MonoBehaviour {
 		animation.ResetToBeginning ();
 		animator.SetActive (false);
 	}
-#region GamePlalyLogic
+#region GamePlayLogic
 
 	private void updatePlayerAmount(string tag, long amount)
 	{

@@ -56,7 +56,6 @@ public class PlayerPosition : MonoBehaviour {
 
 	public static string getCardString( GameObject go ) {
 		Card card = go.GetComponent<Card>();
-		string val = card.toString();
-		return val;
+		return card.toString();
 	}
 }

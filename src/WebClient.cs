@@ -51,7 +51,7 @@ class WebClient : MonoBehaviour {
 		if (string.IsNullOrEmpty(www.error))
 		{
 			string redUrl = www.text;
-			Constants.URL_TEENPATTI_SERVER = redUrl.Replace("\n", string.Empty);; 
+			Constants.URL_TEENPATTI_SERVER = redUrl.Replace("\n", string.Empty);
 			Constants.IS_URL_REDIRECTED = true;
 			Debug.Log("www.text: " + redUrl);
 			POST(Constants.URL_TEENPATTI_SERVER+url, post);
