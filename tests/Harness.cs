@@ -183,12 +183,19 @@ public sealed class Table : IDisposable
 		return p;
 	}
 
-	/// <summary>The player's prefs file, read again while the program is rewriting it.</summary>
-	public string Prefs(string name)
+	/// <summary>
+	/// The player's prefs file, read again while the program is rewriting it, or, with until, until it
+	/// holds that text (a save that a printed line can come before; 10 s at most).
+	/// </summary>
+	public string Prefs(string name, string until = null)
 	{
 		for (int i = 0; ; i++) {
-			string text = File.ReadAllText(Path.Combine(PrefsDir, name + ".json"));
-			try { System.Text.Json.JsonDocument.Parse(text).Dispose(); return text; } catch (Exception) when (i < 50) { Thread.Sleep(20); }
+			try {
+				string text = File.ReadAllText(Path.Combine(PrefsDir, name + ".json"));
+				System.Text.Json.JsonDocument.Parse(text).Dispose();
+				if (until == null || text.Contains(until) || i >= 500) return text;
+			} catch (Exception) when (i < 500) { }
+			Thread.Sleep(20);
 		}
 	}
 

@@ -80,7 +80,7 @@ public class SoloTests
 		gus.Type("set Settings/SoundToggle false");
 		gus.Send("onToggleSound");
 		gus.WaitFor("^Sound: False$");
-		Assert.Contains("\"isSfxEnabled\": 0", t.Prefs("gus"));
+		Assert.Contains("\"isSfxEnabled\": 0", t.Prefs("gus", until: "\"isSfxEnabled\": 0"));	// saved after that line
 		gus.Send("onHelp");				// help closes the settings panel: its toggle is gone
 		gus.Type("set Settings/SoundToggle true");
 		gus.WaitFor("^error: no UIInput or UIToggle in: set Settings/SoundToggle true$");
