@@ -107,8 +107,8 @@ public class SocialTests
 		alice.WaitFor(@"^\[facebook\] app request: .*filters=app_users, data=\{""roomName"":""" + room + @""",""host"":""alice""");
 		alice.Send("getInvitableFriends");
 		alice.Send("onShowLeaderboardDlg");			// asked before the list came: each reply goes to its own
-		alice.WaitFor("InviteDlg/table/FriendRow\\(Clone\\)/name: Erin$");
-		alice.WaitFor("LeaderboardDlg/table/FriendRow\\(Clone\\)/name: Erin$");
+		alice.Saw("InviteDlg/table/FriendRow\\(Clone\\)/name: Erin$");		// the replies come in either order
+		alice.Saw("LeaderboardDlg/table/FriendRow\\(Clone\\)/name: Erin$");
 		Assert.Equal(new[] { "Bob", "Carol", "Dave", "Erin" }, alice.All("InviteDlg/table/FriendRow\\(Clone\\)/name: ").Select(l => l.Substring(l.LastIndexOf(' ') + 1)));
 		// bob is at the table: his row has no toggle, so the first toggle is carol's
 		alice.Type("set InviteDlg/table/FriendRow(Clone)/Toggle true");
